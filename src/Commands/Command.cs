@@ -1,0 +1,15 @@
+using System;
+
+namespace BrineRa.Commands
+{
+    public enum CommandTypeEnum
+    {
+        Message,
+        Event,
+        Key,
+        PitBox,
+        Action,
+        Constant,
+        Process
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+using BrineRa.Commands;
+using BrineRa.Helpers;
+using BrineRa.Managers;
+using LanguageHelper = BrineRa.Helpers.LanguageHelper;
+
+namespace BrineRa
+{
+	public partial class FormEditProcess : Form
+	{
+		public CommandData CommandData { get; set; }
+
+		public FormEditProcess()
+		{
+			InitializeComponent();
+
+			CommandData = new CommandData
+			{
+				Type = CommandTypeEnum.Process
+			};
+		}
+
+		private bool Validate()
+		{
+			if (string.IsNullOrEmpty(txtCommand.Text))
+			{
+				MessageBox.Show(LanguageHelper.EmptyCommand);
+				return false;
+			}
+			if ((string.IsNullOrEmpty(txtMessage.Text)) || (!System.IO.File.Exists(txtMessage.Text)))
+			{
+				MessageBox.Show(LanguageHelper.FileNotExist);
+				return false;
+			}
+			return true;
+		}
+
+		private string ExecFileDialog()
+		{
+			using (OpenFileDialog fileDialog = new OpenFileDialog())
+			{
+				fileDialog.Title = Language.IsSpanish ? "Ubicaci&ón Fichero" : "File Selector";
+				fileDialog.Filter = Language.IsSpanish ? "Ejecutables (*.exe)|*.exe|Todos los Ficheros (*.*)|*.*" : "Executable (*.exe)|*.exe|All Files (*.*)|*.*";
+				fileDialog.CheckFileExists = true;
+				fileDialog.CheckPathExists = true;
+				fileDialog.RestoreDirectory = false;
+				fileDialog.Multiselect = false;
+				if (fileDialog.ShowDialog() == DialogResult.OK)
+				{
+					return fileDialog.FileName;
+				}
+			}
+			return string.Empty;
+		}
+
+		private void FormCapture_Load(object sender, EventArgs e)
+		{
+			cbAction.Items.Clear();
+			cbAction.Items.Add(LanguageHelper.ShortPress);
+			cbAction.Items.Add(LanguageHelper.LongPress);
+			cbAction.Items.Add(LanguageHelper.Toggle);
+			cbAction.SelectedItem = CommandData.Action;
+			txtCommand.Text = CommandData.Command;
+			txtMessage.Text = CommandData.Message;
+			if (cbAction.SelectedIndex == -1)
+			{
+				cbAction.SelectedIndex = 0;
+			}
+			labelDeviceCompose.Text = CommandData.GetDeviceInfo();
+		}
+
+		private void btOk_Click(object sender, EventArgs e)
+		{
+			if (!Validate())
+			{
+				return;
+			}
+			CommandData.Action = cbAction.SelectedItem as string;
+			CommandData.Command = txtCommand.Text;
+			CommandData.Message = txtMessage.Text;
+			Close();
+		}
+
+		private void btCancel_Click(object sender, EventArgs e)
+		{
+			Close();
+		}
+
+		private void btFile_Click(object sender, EventArgs e)
+		{
+			txtMessage.Text = ExecFileDialog();
+		}
+
+		private void btButtonSelection_Click(object sender, EventArgs e)
+		{
+			using (FormCapture formCapture = new FormCapture())
+			{
+				formCapture.SetCheckDuplicates(CommandData.DeviceGuid, CommandData.DeviceButton);
+				formCapture.ShowDialog();
+				if ((formCapture.Button != -1) && (null != formCapture.JoystickInfo))
+				{
+					CommandData.DeviceGuid = formCapture.JoystickInfo.Guid;
+					CommandData.DeviceName = formCapture.JoystickInfo.DeviceName;
+					CommandData.DeviceIsKeyboard = formCapture.JoystickInfo.DeviceType == SharpDX.DirectInput.DeviceType.Keyboard;
+					CommandData.DeviceButton = formCapture.Button;
+					labelDeviceCompose.Text = CommandData.GetDeviceInfo();
+					Guid current = CommandData.DeviceGuid;
+					CommandHelper.AddDeviceAssigned(current.ToString() + "_" + CommandData.DeviceButton, CommandData.Command);
+				}
+			}
+		}
+
+		private void btClearButton_Click(object sender, EventArgs e)
+		{
+			CommandData.DeviceGuid = Guid.Empty;
+			CommandData.DeviceName = string.Empty;
+			CommandData.DeviceIsKeyboard = false;
+			CommandData.DeviceButton = -1;
+			labelDeviceCompose.Text = CommandData.GetDeviceInfo();
+		}
+	}
+}

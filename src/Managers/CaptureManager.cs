@@ -1,0 +1,13 @@
+using BrineRa;
+using System.Windows.Forms;
+using NAudio.Wave;
+using System.Drawing.Imaging;
+
+namespace BrineRa.Managers
+{
+    public enum CaptureMode
+    {
+        Screen,
+        Window
+    }
+}
