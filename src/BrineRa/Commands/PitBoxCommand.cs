@@ -66,13 +66,13 @@ namespace BrineRa.Commands
                         case "fuel_max":
                             command.FuelFull = true;
                             break;
-                        case "tyres_by_user":
+                        case "tires_by_user":
                             command.TyresByUser = true;
                             break;
-                        case "lf":
+                        case "clear_tires":
                             command.TyresClear = true;
                             break;
-                        case "tyre_type":
+                        case "tire_type":
                             command.TyresAll = true;
                             break;
                         case "lr":
@@ -165,7 +165,7 @@ namespace BrineRa.Commands
 
             boxCommand.Add(ConfirmationMessage);
 
-            return string.Join("", boxCommand.ToArray());
+            return string.Join(":", boxCommand.ToArray());
         }
     }
 }
