@@ -7,7 +7,7 @@ using System.Linq;
 using System.Windows.Forms;
 using BrineRa.Simulator;
 using BrineRa.Managers;
-using BrineRa.Simulator.AverageTimeLapCalculator;
+using static BrineRa.Simulator.AverageTimeLapCalculator;
 using System.IO;
 using System.Reflection;
 

@@ -8,6 +8,7 @@ namespace BrineRa.Simulator
 {
     public class EvbenorSessionInfo
     {
+        public static string Delimiter = "#";
         public YamlDotNet.RepresentationModel.YamlMappingNode CurrentSessionYamlMappingNode;
 
         private double _oldSessionTime;
@@ -230,7 +231,7 @@ namespace BrineRa.Simulator
             DriverCarFuelKgPerLtr = driver.ParseFloat("DriverCarFuelKgPerLtr");
 
             //Driver Car
-            var carList = driver.GetSequenceNode("DriverCarIdx");
+            var carList = driver.GetSequenceNode("Drivers");
             
             foreach (var item in carList.Children.OfType<YamlDotNet.RepresentationModel.YamlMappingNode>())
             {

@@ -74,7 +74,7 @@ namespace BrineRa.Commands {
             using (var db = new LiteDatabase(databasePath)) {
                 var deviceCollection = db.GetCollection<DeviceInfo>("deviceList");
                 Expression<Func<DeviceInfo, bool>> query = (x => x.Name == name);
-                deviceCollection.Delete(query);
+                deviceCollection.DeleteMany(query);
             }
         }
 

@@ -25,7 +25,7 @@ namespace BrineRa
 			CommandData = new CommandData
 			{
 				Type = CommandTypeEnum.PitBox,
-				Action = LanguageHelper.ShortPress
+				Action = CommandManager.PITBOX_STRATEGY
 			};
 		}
 

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using BrineRa.Commands;
 using BrineRa.Helpers;
 using BrineRa.Managers;
+using BrineRa.Properties;
 
 namespace BrineRa
 {

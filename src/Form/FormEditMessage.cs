@@ -8,6 +8,7 @@ using BrineRa.Commands;
 using BrineRa.Data;
 using BrineRa.Helpers;
 using BrineRa.Managers;
+using BrineRa.Properties;
 
 namespace BrineRa
 {

@@ -187,7 +187,7 @@ namespace BrineRa.Helpers
             FuelCommand = false;
             if (SendKeysManager.SendKey(commandData.Action, StringLookup.bok(19561).Equals(commandData.Message, StringComparison.InvariantCultureIgnoreCase)))
             {
-                CommandManager.PlayFile(CommandManager.GetConstant(StringLookup.bok(19637)));
+                AudioEngine.amf(CommandManager.GetConstant(StringLookup.bok(19637)));
             }
         }
 

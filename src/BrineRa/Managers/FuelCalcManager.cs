@@ -841,7 +841,7 @@ namespace BrineRa.Managers
                 if (engineflags.Contains(EngineWarnings.WaterTemperatureWarning) &&
                     !iRacingData.waterTempWarning)
                 {
-                    OnFuelCalcEvent(FuelCalcEventEnum.WaterTempWarning);
+                    OnFuelCalcEvent(FuelCalcEventEnum.WaterTemperatureWarning);
                 }
 
                 iRacingData.waterTempWarning = engineflags.Contains(EngineWarnings.WaterTemperatureWarning);
@@ -959,14 +959,14 @@ namespace BrineRa.Managers
             if (imperial)
             {
                 val                        = (float)0.264172;
-                iRacingData.FuelUnitsVar       = CommandManager.GetConstant("FuelUnitGalLabel");
+                iRacingData.FuelUnitsVar       = CommandManager.GetConstant(CommandManager.GALLONS);
                 iRacingData.FuelUnitsAbbrevVar = "gal";
                 iRacingData.TempLabel          = "°F";
             }
             else
             {
                 val = 1;
-                iRacingData.FuelUnitsVar       = CommandManager.GetConstant("FuelUnitLtrLabel");
+                iRacingData.FuelUnitsVar       = CommandManager.GetConstant(CommandManager.LITERS);
                 iRacingData.FuelUnitsAbbrevVar = "L";
                 iRacingData.TempLabel          = "°C";
             }
@@ -975,13 +975,13 @@ namespace BrineRa.Managers
             {
                 if (isFuelWeightInLbs)
                 {
-                    iRacingData.FuelUnitsVar = CommandManager.GetConstant("FuelUnitLbsLabel");
+                    iRacingData.FuelUnitsVar = CommandManager.GetConstant(CommandManager.POUNDS);
                     iRacingData.FuelUnitsAbbrevVar = "lb";
                     iRacingData.FuelMultiplier = EvbenorSessionInfo.Instance.DriverCarFuelKgPerLtr * 2.20462f;
                 }
                 else
                 {
-                    iRacingData.FuelUnitsVar = CommandManager.GetConstant("FuelUnitKgLabel");
+                    iRacingData.FuelUnitsVar = CommandManager.GetConstant(CommandManager.KILOGRAMS);
                     iRacingData.FuelUnitsAbbrevVar = "kg";
                     iRacingData.FuelMultiplier = EvbenorSessionInfo.Instance.DriverCarFuelKgPerLtr;
                 }

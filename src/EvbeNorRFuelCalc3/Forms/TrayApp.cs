@@ -6,11 +6,7 @@ using System.Windows.Forms;
 using Microsoft.Win32.TaskScheduler;
 using BrineRa;
 using BrineRa.Properties;
-using BrineRa.Core.Notifications;
-using BrineRa.Notifications;
-using BrineRa.Tools;
 using BrineRa.Managers;
-using BrineRa.Stats;
 
 class TrayApplicationContext : ApplicationContext
 {

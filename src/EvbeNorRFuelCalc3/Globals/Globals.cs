@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using BrineRa.Tools;
 
 namespace BrineRa
 {
@@ -15,7 +14,7 @@ namespace BrineRa
             return coll.Reverse().Take(N).Reverse();
         }
 
-        public static void InvokeIfRequired<T>(this Control c, Action<Control> action) where T : Control
+        public static void InvokeIfRequired(this Control c, Action<Control> action)
         {
             if (c.InvokeRequired)
             {

@@ -159,7 +159,7 @@ namespace BrineRa
 
                 this.txtDevice.Text = this.CommandData.GetDeviceInfo();
 
-                CommandHelper.AddDeviceAssigned(this.CommandData.DeviceGuid.ToString() + "." + this.CommandData.DeviceButton, CommandData.Command);
+                CommandHelper.AddDeviceAssigned(this.CommandData.DeviceGuid.ToString() + "_" + this.CommandData.DeviceButton, CommandData.Command);
             }
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BrineRa.Helpers;
 using iRacingSdkWrapper;
+using Bitfields = iRacingSdkWrapper.Bitfields;
 
 namespace BrineRa.Simulator
 {

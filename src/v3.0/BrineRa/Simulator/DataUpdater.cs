@@ -74,7 +74,7 @@ namespace BrineRa.Simulator
                     }
                     yamlSessionInfo = sb.ToString();
                 }
-                int session = yamlSessionInfo.IndexOf("SessionInfo:");
+                int session = yamlSessionInfo.IndexOf("CameraInfo:");
                 int driver = yamlSessionInfo.IndexOf("DriverInfo:");
                 if (session > 0 && driver > 0)
                 {                    
@@ -97,7 +97,7 @@ namespace BrineRa.Simulator
         {
             if (!isSessionUpdated)
                 return;
-            var d = YamlNodeExtensions.GetSequenceNode(session, "Drivers");
+            var d = YamlNodeExtensions.GetSequenceNode(YamlNodeExtensions.GetMappingNode(session, "DriverInfo"), "Drivers");
             var drivers = d.Children.OfType<YamlMappingNode>();
             bool isNew = false;
             foreach (YamlMappingNode p in drivers)
