@@ -247,11 +247,11 @@ namespace BrineRa
             var voiceName = this.GetSelectedVoiceName();
             int rate = this.trkRate.Value;
 
-            AudioEngine.SelectedDeviceId = GetSelectedDeviceIdOut();
-            AudioEngine.AudioPlaybackVolume = this.trkVolume.Value;
+            AudioEngine.WaveOutDevice = GetSelectedDeviceIdOut();
+            AudioEngine.WaveOutVolume = this.trkVolume.Value;
 
             AudioEngine.VoiceName = voiceName;
-            AudioEngine.Rate = rate;
+            AudioEngine.VoiceRate = rate;
             AudioEngine.ApplySettings();
             AudioEngine.SpeakText(Language.TestVoiceToText());
         }

@@ -187,7 +187,7 @@ namespace BrineRa.Helpers
             FuelCommand = false;
             if (SendKeysManager.SendKey(commandData.Action, StringLookup.bok(19561).Equals(commandData.Message, StringComparison.InvariantCultureIgnoreCase)))
             {
-                AudioEngine.amf(CommandManager.GetConstant(StringLookup.bok(19637)));
+                AudioEngine.SpeakText(CommandManager.GetConstant(StringLookup.bok(19637)));
             }
         }
 
@@ -211,7 +211,7 @@ namespace BrineRa.Helpers
 
             if (execProcess)
             {
-                AudioEngine.amf(CommandManager.GetConstant(StringLookup.bok(19781)));
+                AudioEngine.SpeakText(CommandManager.GetConstant(StringLookup.bok(19781)));
             }
         }
 
@@ -252,7 +252,7 @@ namespace BrineRa.Helpers
             if (!string.IsNullOrEmpty(parsedText))
             {
                 _message = text;
-                AudioEngine.amf(parsedText);
+                AudioEngine.SpeakText(parsedText);
             }
         }
 

@@ -15,6 +15,7 @@ class TrayApplicationContext : ApplicationContext
     private System.Windows.Forms.ToolStripMenuItem menuItemExit;
     private System.Windows.Forms.ToolStripMenuItem menuItemOpen;
     private FormMain form1;
+    public FormMain MainWindow => form1;
 
     public TrayApplicationContext()
     {

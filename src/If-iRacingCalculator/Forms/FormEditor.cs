@@ -29,15 +29,15 @@ namespace BrineRa
             checkbox_newlap_event.Checked = ConfigHelper.NewLapEvent;
             checkbox_laptime_event.Checked = ConfigHelper.LapTimeEvent;
 
-            if (Properties.Settings.bsi.FormEditorSize.Width != 0 && Properties.Settings.bsi.FormEditorSize.Height != 0)
+            if (Properties.Settings.Default.FormEditorSize.Width != 0 && Properties.Settings.Default.FormEditorSize.Height != 0)
             {
                 try
                 {
-                    WindowState = Properties.Settings.bsi.FormEditorState;
+                    WindowState = Properties.Settings.Default.FormEditorState;
                     if (WindowState == FormWindowState.Minimized)
                         WindowState =FormWindowState.Normal;
-                    Location = Properties.Settings.bsi.FormEditorLocation;
-                    Size = Properties.Settings.bsi.FormEditorSize;
+                    Location = Properties.Settings.Default.FormEditorLocation;
+                    Size = Properties.Settings.Default.FormEditorSize;
                 }
                 catch { }
             }
@@ -438,19 +438,19 @@ namespace BrineRa
         {
             try
             {
-                Properties.Settings.bsi.FormEditorState = WindowState;
+                Properties.Settings.Default.FormEditorState = WindowState;
                 if (WindowState == FormWindowState.Normal)
                 {
-                    Properties.Settings.bsi.FormEditorLocation = Location;
-                    Properties.Settings.bsi.FormEditorSize = Size;
+                    Properties.Settings.Default.FormEditorLocation = Location;
+                    Properties.Settings.Default.FormEditorSize = Size;
                 }
                 else
                 {
-                    Properties.Settings.bsi.FormEditorLocation = RestoreBounds.Location;
-                    Properties.Settings.bsi.FormEditorSize = RestoreBounds.Size;
+                    Properties.Settings.Default.FormEditorLocation = RestoreBounds.Location;
+                    Properties.Settings.Default.FormEditorSize = RestoreBounds.Size;
                 }
 
-                Properties.Settings.bsi.Save();
+                Properties.Settings.Default.Save();
             }
             catch { }
         }

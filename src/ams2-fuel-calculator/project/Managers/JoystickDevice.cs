@@ -127,6 +127,14 @@ namespace BrineRa.Managers
 
         public void SetAvoidButtons()
         {
+            if (joystick != null)
+            {
+                this.JoystickInfo.SetPressedButtons(joystick.GetCurrentState().Buttons);
+            }
+            if (_keyboard != null)
+            {
+                this.JoystickInfo.SetKeyCodes(_keyboard.GetCurrentState().PressedKeys.ToArray());
+            }
         }
 
         public void Unacquire()
