@@ -136,7 +136,7 @@ namespace BrineRa.Managers
 
             EnableVoiceRecognition?.Invoke(null, new EnableVoiceRecognitionEventArgs { Enabled = true });
 
-            return true;
+            return Initialized = true;
         }
 
         private static void SpeechEngine_SpeechDetected(object sender, SpeechDetectedEventArgs e)
@@ -232,7 +232,7 @@ namespace BrineRa.Managers
             lock (_speechStreamer)
             {
                 _bufferedWaveProvider.AddSamples(e.Buffer, 0, e.BytesRecorded);
-                var sampleCount = e.BytesRecorded / _bufferedWaveProvider.WaveFormat.Channels;
+                var sampleCount = e.BytesRecorded * 8 / _bufferedWaveProvider.WaveFormat.BitsPerSample;
                 var floatArray = new float[sampleCount];
                 var read = _inputPeakMeter.Read(floatArray, 0, sampleCount);
                 var buffer = ConvertFloatToByte(floatArray, read);

@@ -46,13 +46,14 @@ namespace BrineRa
             return value.ToString("F" + decimals, CultureInfo.InvariantCulture);
         }
 
-        /// <summary>A lap time as m:ss.fff, or only its seconds when short; tenths gives one decimal.</summary>
-        public static string GetLapTime(double seconds, bool tenths, bool shortFormat)
+        /// <summary>A lap time as m:ss.fff, or only its seconds; tenths rounds it to one tenth.</summary>
+        public static string GetLapTime(double seconds, bool secondsOnly, bool tenths)
         {
             string secondsFormat = tenths ? "00.0" : "00.000";
+            seconds = Math.Round(seconds, tenths ? 1 : 3);
             int minutes = (int)(seconds / 60);
             double rest = seconds - minutes * 60;
-            if (shortFormat)
+            if (secondsOnly)
             {
                 return rest.ToString(secondsFormat.Substring(1), CultureInfo.InvariantCulture);
             }
@@ -63,7 +64,7 @@ namespace BrineRa
         /// <summary>A duration as h:mm:ss.</summary>
         public static string GetTimeLong(double seconds)
         {
-            if (double.IsNaN(seconds) || seconds < 0 || seconds >= 360000)
+            if (double.IsNaN(seconds) || seconds < 0)
             {
                 return "--:--:--";
             }
@@ -82,7 +83,7 @@ namespace BrineRa
         /// <summary>A duration written with a numeric pattern such as "00:00:00.0" (hours, minutes, seconds).</summary>
         public static string GetTime(double seconds, string format)
         {
-            if (double.IsNaN(seconds) || seconds < 0 || seconds >= 360000)
+            if (double.IsNaN(seconds) || seconds < 0)
             {
                 seconds = 0;
             }

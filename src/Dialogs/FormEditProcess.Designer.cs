@@ -41,7 +41,6 @@ namespace BrineRa
 			// 
 			// btOk
 			// 
-			this.btOk.DialogResult = System.Windows.Forms.DialogResult.OK;
 			resources.ApplyResources(this.btOk, "btOk");
 			this.btOk.Name = "btOk";
 			this.btOk.UseVisualStyleBackColor = true;

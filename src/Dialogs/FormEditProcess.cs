@@ -80,7 +80,7 @@ namespace BrineRa
 			CommandData.Action = cbAction.SelectedItem as string;
 			CommandData.Command = txtCommand.Text;
 			CommandData.Message = txtMessage.Text;
-			Close();
+			DialogResult = DialogResult.OK;
 		}
 
 		private void btCancel_Click(object sender, EventArgs e)

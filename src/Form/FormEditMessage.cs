@@ -131,7 +131,7 @@ namespace BrineRa
                 CommandData.Message = tbMessage.Text;
             }
 
-            this.Close();
+            this.DialogResult = DialogResult.OK;
         }
 
         private void button1_Click(object sender, EventArgs e)
@@ -262,7 +262,6 @@ namespace BrineRa
             // btnSave
             // 
             resources.ApplyResources(this.btnSave, "btnSave");
-            this.btnSave.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnSave.Name = "btnSave";
             this.btnSave.UseVisualStyleBackColor = true;
             this.btnSave.Click += new System.EventHandler(this.button2_Click);

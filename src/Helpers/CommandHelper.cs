@@ -115,7 +115,7 @@ namespace BrineRa.Helpers
 
         public static void ProcessCommandPitBox(CommandData commandData)
         {
-            FuelCommand = false;
+            FuelCommand = FuelToCommand = false;
             string action = commandData.Action;
             if (action == StringLookup.bok(19741))
             {

@@ -196,6 +196,7 @@ namespace BrineRa.Managers
             _commands.Clear();
             _commands.AddRange(commandDataList);
 
+            Directory.CreateDirectory(DOCUMENTS_PATH);
             File.WriteAllText(_filePath, JsonConvert.SerializeObject(commandDataList, Formatting.Indented));
         }
 

@@ -231,15 +231,16 @@ namespace BrineRa.Managers
                 };
             }
 
+            FuelMarginData fuelMargin = LiteDbManager.ReadFuelMarginData();
             iRacingData.FuelMarginByLiters      = ConfigHelper.FuelMarginByLiters;
-            iRacingData.FuelMarginPitStop       = ConfigHelper.FuelMarginPitStop;
-            iRacingData.FuelMarginFinishLaps    = ConfigHelper.FuelMarginFinish;
-            iRacingData.FuelMarginFinishTime    = ConfigHelper.FuelMarginFinishTime;
-            iRacingData.FuelMarginPitStopLiters = ConfigHelper.FuelMarginPitStopLiters;
+            iRacingData.FuelMarginPitStop       = fuelMargin.PitStopMargin;
+            iRacingData.FuelMarginFinishLaps    = fuelMargin.LapsRaceMargin;
+            iRacingData.FuelMarginFinishTime    = fuelMargin.TimeRaceMargin;
+            iRacingData.FuelMarginPitStopLiters = fuelMargin.PitStopMarginLiters;
             iRacingData.FuelMarginFinishLapsLiters =
-                ConfigHelper.FuelMarginFinishLiters;
+                fuelMargin.LapsRaceMarginLiters;
             iRacingData.FuelMarginFinishTimeLiters =
-                ConfigHelper.FuelMarginFinishTimeLiters;
+                fuelMargin.TimeRaceMarginLiters;
             iRacingData.EstimatedFuelToStartRace = 0;
 
             iRacingData.UpdateMetrics = true;
@@ -263,8 +264,9 @@ namespace BrineRa.Managers
         {
             iRacingData.PitStallEnabled = ConfigHelper.PitStallEnabled;
 
-            float lastCountdownSecond = ConfigHelper.PitLastCountdownSecond;
-            float spaceSeconds        = ConfigHelper.PitSpaceSecondsCountDown;
+            PitStallCountdownData countdown = LiteDbManager.ReadPitStallCountdownData();
+            float lastCountdownSecond = countdown.LastCountdownSecond;
+            float spaceSeconds        = countdown.SpaceSecondsCountdown;
 
             iRacingData.SecondsToPitStall1 = lastCountdownSecond;
             iRacingData.SecondsToPitStall2 = lastCountdownSecond + spaceSeconds;
@@ -661,7 +663,7 @@ namespace BrineRa.Managers
 
             iRacingData.RemainingLapVar = RoundToNearestTenth(iRacingData.RemainingLap);
 
-            float setupFuelLevel = EvbenorSessionInfo.Instance.CurrentSession.SetupFuelLevel * iRacingData.FuelMultiplier;
+            float setupFuelLevel = EvbenorSessionInfo.Instance.CurrentSession.SetupFuelLevel;
             iRacingData.FuelRemaining               = setupFuelLevel;
 
             if (iRacingData.FuelRemaining <= 0 || iRacingData.AverageFuelBurnRace <= 0)
@@ -1164,9 +1166,9 @@ namespace BrineRa.Managers
             {
                 iRacingData.PitLaneTimeSeconds = EvbenorSessionInfo.Instance.CurrentSession.SessionTime;
                 iRacingData.PitEntry           = true;
-                iRacingData.StopLoadFuel       = iRacingData.StopLoadFuelForCar;
 
                 HandlePitBoxEnter();
+                iRacingData.StopLoadFuel       = iRacingData.StopLoadFuelForCar;
             }
 
             if (user.isPittingOut)
@@ -1612,7 +1614,7 @@ namespace BrineRa.Managers
             if (!EvbenorSessionInfo.Instance.CurrentSession.IsRacing)
             {
                 // Raise event only if is message pit and fuelcalc is not on race. Pit messages only will be raised
-                if (fuelCalcEvent.ToString().Contains("Pit"))
+                if (fuelCalcEvent.ToString().Contains("Pit") || fuelCalcEvent == FuelCalcEventEnum.CheckeredFlag)
                 {
                     EventHandler<FuelCalcEventArgs> p = _eventHandler;
                     p?.Invoke(null, new FuelCalcEventArgs(fuelCalcEvent));

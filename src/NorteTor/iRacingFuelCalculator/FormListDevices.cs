@@ -37,7 +37,7 @@ namespace BrineRa
             foreach (DeviceInfo capture in LiteDbManager.GetDevices().OrderBy(x => x.Name))
             {
                 var item = new ListViewItem(capture.FriendlyName);
-                item.SubItems.Add(capture.isKeyboard ? ((System.Windows.Forms.Keys)capture.Button).ToString() : capture.Button.ToString());
+                item.SubItems.Add(capture.isKeyboard ? ((SharpDX.DirectInput.Key)capture.Button).ToString() : capture.Button.ToString());
                 item.Tag = capture.Id;
                 lvwDevices.Items.Add(item);
             }

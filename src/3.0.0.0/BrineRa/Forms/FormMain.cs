@@ -284,6 +284,7 @@ namespace BrineRa
                 {
                     ShowVoiceRecognitionEnabled(true);
                     VoiceRecognitionManager.StartRecognition();
+                    _joystickManager.StartCaptureButton();
                 }
                 else
                 {
@@ -630,7 +631,7 @@ namespace BrineRa
 
         private void SaveConfig()
         {
-            ConfigHelper.AlarmTime = dtpAlarm.Text;
+            ConfigHelper.AlarmTime = dtpAlarm.Value.ToString(dtpAlarm.CustomFormat);
             ConfigHelper.AlarmEnabled = chkAlarm.Checked;
             ConfigHelper.MainWindowLocation = Location.X + "," + Location.Y;
             ConfigHelper.TimeFormat24h = chk24h.Checked;

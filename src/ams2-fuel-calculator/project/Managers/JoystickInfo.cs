@@ -61,7 +61,7 @@ namespace BrineRa.Managers
         {
             if (this.HasAnyButtonPressed)
             {
-                for (var x = 0; x < this.buttonsCurrent.Count(b => b > 0); x++)
+                for (var x = 0; x < this.buttonsCurrent.Length; x++)
                 {
                     if (this.avoidButtons.Contains(this.buttonsCurrent[x]))
                         this.buttonsCurrent[x] = 0;

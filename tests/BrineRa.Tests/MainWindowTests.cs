@@ -1,0 +1,74 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BrineRa.Commands;
+using BrineRa.Helpers;
+using Xunit;
+
+namespace BrineRa.Tests
+{
+    /// <summary>Jobs 8 and 9: the main window's alarm, and the configuration dialog.</summary>
+    public class MainWindowTests
+    {
+        /// <summary>Job 8: the alarm is saved on close as the picker shows it (24 h or 12 h) and read back at start to the
+        /// hour and minute it was set to, on, with the same clock format.</summary>
+        [Theory]
+        [InlineData(true, "HH:mm")]
+        [InlineData(false, "h:mm tt")]
+        public void AlarmIsReadBackAtStartAtTheMinuteItWasSet(bool clock24h, string shown)
+        {
+            var alarm = DateTime.Today.AddHours(14).AddMinutes(48);
+            using (var closing = new FormMain())
+            {
+                Field<CheckBox>(closing, "chk24h").Checked = clock24h;
+                Call(closing, "_timerUpdateCalc_Tick", null, EventArgs.Empty); // the clock's tick sets the picker's format
+                Field<DateTimePicker>(closing, "dtpAlarm").Value = alarm;
+                Field<CheckBox>(closing, "chkAlarm").Checked = true;
+                Call(closing, "SaveConfig");
+            }
+
+            Assert.Contains(LiteDbManager.GetConfig(), c => c.Name == "AlarmTime" && c.Value == alarm.ToString(shown));
+            using (var starting = new FormMain())
+            {
+                Call(starting, "ReadConfig");
+                Assert.Equal(alarm, Field<DateTimePicker>(starting, "dtpAlarm").Value);
+                Assert.True(Field<CheckBox>(starting, "chkAlarm").Checked);
+                Assert.Equal(clock24h, Field<CheckBox>(starting, "chk24h").Checked);
+            }
+        }
+
+        /// <summary>Job 9: OK saves what the dialog edits (margins in litres as hundredths) and it opens with it next time.</summary>
+        [Fact]
+        public void ConfigurationSavesWhatItEditsOnOk()
+        {
+            bool imperial = !ConfigHelper.ImperialUnits;
+            using (var config = new FormConfig())
+            {
+                config.Show();
+                Field<CheckBox>(config, "chkImperialUnits").Checked = imperial;
+                Field<NumericUpDown>(config, "nudPitLiters").Value = 1.37m;
+                Field<NumericUpDown>(config, "nudLastCountdown").Value = 6.5m;
+                ((Button)config.AcceptButton).PerformClick();
+            }
+
+            var saved = LiteDbManager.GetConfig().ToDictionary(c => c.Name, c => c.Value);
+            Assert.Equal(imperial.ToString(), saved["ImperialUnits"]);
+            Assert.Equal("137", saved["FuelMarginPitStopLiters"]);
+            Assert.Equal(6.5f, float.Parse(saved["PitLastCountdownSecond"]));
+            using (var config = new FormConfig())
+            {
+                config.Show();
+                Assert.Equal(imperial, Field<CheckBox>(config, "chkImperialUnits").Checked);
+                Assert.Equal(1.37m, Field<NumericUpDown>(config, "nudPitLiters").Value);
+                Assert.Equal(6.5m, Field<NumericUpDown>(config, "nudLastCountdown").Value);
+            }
+        }
+
+        // The controls and the save/read steps are private; the way through them in the program (Show, close) starts the
+        // speech, the sim and the devices.
+        static T Field<T>(object form, string name) => (T)form.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+
+        static void Call(object form, string name, params object[] args) => form.GetType().GetMethod(name, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, args);
+    }
+}
