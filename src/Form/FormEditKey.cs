@@ -95,7 +95,7 @@ namespace BrineRa
             this.CommandData.Action = tbActions.Text;
             this.CommandData.Message = cbShowMessage.Checked ? Resources.Yes : string.Empty;
 
-            this.Close();
+            this.DialogResult = DialogResult.OK;
         }
 
         private void FormEditKey_Load(object sender, EventArgs e)
@@ -293,7 +293,6 @@ namespace BrineRa
             // btnSave
             // 
             resources.ApplyResources(this.btnSave, "btnSave");
-            this.btnSave.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnSave.Name = "btnSave";
             this.btnSave.UseVisualStyleBackColor = true;
             this.btnSave.Click += new System.EventHandler(this.button1_Click);
