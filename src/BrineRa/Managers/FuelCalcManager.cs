@@ -1640,7 +1640,7 @@ namespace BrineRa.Managers
         #region Public
         public static bool ClearPitBoxStrategy()
         {
-            if (EvbenorSessionInfo.Instance.CurrentSession.IsRacing)
+            if (EvbenorSessionInfo.Instance.CurrentSession?.IsRacing == true)
             {
                 NextPitBoxStrategy = null;
                 return true;
