@@ -121,6 +121,7 @@ namespace BrineRa.Tests
         {
             ConfigHelper.PttInverted = pttInverted;
             ConfigHelper.VrToggleButton = vrToggle;
+            VoiceRecognitionManager.SelectedInputAudioDeviceId = null; // a new recognizer, as at the program's start
             _main = new FormMain();
             _main.InitializeSystem();
         }
