@@ -33,7 +33,7 @@ namespace BrineRa
         private void InitializeComponent()
         {
             this.labelName = new Label { Location = new Point(12, 12), Size = new Size(400, 18), Font = new Font(Control.DefaultFont, FontStyle.Bold) };
-            this.labelText = new Label { Location = new Point(12, 38), Size = new Size(400, 18), Text = "Text spoken for this constant:" };
+            this.labelText = new Label { Name = "labelText", Location = new Point(12, 38), Size = new Size(400, 18), Text = "Text spoken for this constant:" };
             this.txtMessage = new TextBox { Location = new Point(12, 58), Size = new Size(400, 22) };
             this.btnOk = new Button { Location = new Point(256, 92), Size = new Size(75, 23), Text = "OK", DialogResult = DialogResult.OK };
             this.btnCancel = new Button { Location = new Point(337, 92), Size = new Size(75, 23), Text = "Cancel", DialogResult = DialogResult.Cancel };

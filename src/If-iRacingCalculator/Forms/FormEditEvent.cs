@@ -1,54 +1,25 @@
-using System.Drawing;
-using System.Windows.Forms;
-
 namespace BrineRa
 {
     /// <summary>
-    /// Edits the text of one event command.
+    /// Edits the message of one event command: the constant dialog with the event's texts.
     /// </summary>
-    public class FormEditEvent : Form
+    public class FormEditEvent : FormEditConstant
     {
-        private Label labelName;
-        private Label labelText;
-        private TextBox txtMessage;
-        private Button btnOk;
-        private Button btnCancel;
-
         public FormEditEvent()
         {
-            this.InitializeComponent();
+            this.Text = "Edit event";
+            this.Controls["labelText"].Text = "Message spoken at this event ($Property$ inserts a data value):";
         }
 
         public string EventLabel
         {
-            set { this.labelName.Text = value; }
+            set { this.ConstantLabel = value; }
         }
 
         public string EventMessage
         {
-            get { return this.txtMessage.Text; }
-            set { this.txtMessage.Text = value; }
-        }
-
-        private void InitializeComponent()
-        {
-            this.labelName = new Label { Location = new Point(12, 12), Size = new Size(400, 18), Font = new Font(Control.DefaultFont, FontStyle.Bold) };
-            this.labelText = new Label { Location = new Point(12, 38), Size = new Size(400, 18), Text = "Message spoken at this event ($Property$ inserts a data value):" };
-            this.txtMessage = new TextBox { Location = new Point(12, 58), Size = new Size(400, 22) };
-            this.btnOk = new Button { Location = new Point(256, 92), Size = new Size(75, 23), Text = "OK", DialogResult = DialogResult.OK };
-            this.btnCancel = new Button { Location = new Point(337, 92), Size = new Size(75, 23), Text = "Cancel", DialogResult = DialogResult.Cancel };
-            this.SuspendLayout();
-            this.AcceptButton = this.btnOk;
-            this.CancelButton = this.btnCancel;
-            this.ClientSize = new Size(424, 127);
-            this.Controls.AddRange(new Control[] { this.labelName, this.labelText, this.txtMessage, this.btnOk, this.btnCancel });
-            this.FormBorderStyle = FormBorderStyle.FixedDialog;
-            this.MaximizeBox = false;
-            this.MinimizeBox = false;
-            this.ShowInTaskbar = false;
-            this.StartPosition = FormStartPosition.CenterParent;
-            this.Text = "Edit event";
-            this.ResumeLayout(false);
+            get { return this.ConstantValue; }
+            set { this.ConstantValue = value; }
         }
     }
 }
