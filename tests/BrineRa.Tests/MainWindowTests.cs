@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -8,9 +10,36 @@ using Xunit;
 
 namespace BrineRa.Tests
 {
-    /// <summary>Jobs 8 and 9: the main window's alarm, and the configuration dialog.</summary>
+    /// <summary>Jobs 1, 8, 9, 17 and 19: the start, the main window's alarm, the configuration dialog and the error dialog.</summary>
     public class MainWindowTests
     {
+        /// <summary>Job 1: a second start of the program only asks the first (started hidden) to show itself, and ends.</summary>
+        [Fact]
+        public void SecondStartOnlyBringsTheFirstToFront()
+        {
+            string home = Path.Combine(TestEnvironment.Folder, "start-home");
+            string folder = Path.Combine(home, ".local", "share", "BrineRa");
+            using (var first = Start(home, "background"))
+            {
+                try
+                {
+                    Assert.True(WaitFor(() => File.Exists(Path.Combine(folder, "instance.lock")), 30000));
+                    using (var second = Start(home))
+                    {
+                        Assert.True(second.WaitForExit(30000));
+                        Assert.Equal(0, second.ExitCode);
+                    }
+
+                    Assert.True(WaitFor(() => !File.Exists(Path.Combine(folder, "instance.show")), 30000));
+                    Assert.False(first.HasExited);
+                }
+                finally
+                {
+                    first.Kill();
+                }
+            }
+        }
+
         /// <summary>Job 8: the alarm is saved on close as the picker shows it (24 h or 12 h) and read back at start to the
         /// hour and minute it was set to, on, with the same clock format.</summary>
         [Theory]
@@ -49,8 +78,11 @@ namespace BrineRa.Tests
                 Field<CheckBox>(config, "chkImperialUnits").Checked = imperial;
                 Field<NumericUpDown>(config, "nudPitLiters").Value = 1.37m;
                 Field<NumericUpDown>(config, "nudLastCountdown").Value = 6.5m;
+                Field<CheckBox>(config, "chkStartAtLogon").Checked = true;
                 ((Button)config.AcceptButton).PerformClick();
             }
+
+            Assert.True(KeyRegistryHelper.IsTaskEnabled());
 
             var saved = LiteDbManager.GetConfig().ToDictionary(c => c.Name, c => c.Value);
             Assert.Equal(imperial.ToString(), saved["ImperialUnits"]);
@@ -62,7 +94,47 @@ namespace BrineRa.Tests
                 Assert.Equal(imperial, Field<CheckBox>(config, "chkImperialUnits").Checked);
                 Assert.Equal(1.37m, Field<NumericUpDown>(config, "nudPitLiters").Value);
                 Assert.Equal(6.5m, Field<NumericUpDown>(config, "nudLastCountdown").Value);
+                Assert.True(Field<CheckBox>(config, "chkStartAtLogon").Checked);
+                Field<CheckBox>(config, "chkStartAtLogon").Checked = false;
+                ((Button)config.AcceptButton).PerformClick();
             }
+
+            Assert.False(KeyRegistryHelper.IsTaskEnabled());
+        }
+
+        /// <summary>Job 17: the error dialog shows the exception and the one inside it.</summary>
+        [Fact]
+        public void ErrorDialogShowsTheExceptionAndItsInnerOne()
+        {
+            using (var error = new FormError())
+            {
+                error.SetException(new InvalidOperationException("outer failure", new IOException("inner failure")));
+                string text = error.Controls.OfType<TextBox>().Single().Text;
+                Assert.Contains("Message: outer failure", text);
+                Assert.Contains("Message: inner failure", text);
+            }
+        }
+
+        static Process Start(string home, string arguments = "")
+        {
+            var start = new ProcessStartInfo("mono", "BrineRa.exe " + arguments) { UseShellExecute = false, WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory };
+            start.EnvironmentVariables["HOME"] = home;
+            start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(home, ".local", "share");
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, ".config");
+            foreach (var name in new[] { "IRACING_REPLAY", "SPEECH_INPUT", "DIRECTINPUT_STATE", "AUDIO_OUT" }) start.EnvironmentVariables.Remove(name);
+            return Process.Start(start);
+        }
+
+        static bool WaitFor(Func<bool> condition, int milliseconds)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > milliseconds) return false;
+                System.Threading.Thread.Sleep(100);
+            }
+
+            return true;
         }
 
         // The controls and the save/read steps are private; the way through them in the program (Show, close) starts the
