@@ -49,7 +49,7 @@ namespace BrineRa.Tests
             Hold(guid, held);
             var manager = new JoystickManager(IntPtr.Zero);
             var device = manager.GetDevices().Single(d => d.Guid == new Guid(guid));
-            new Thread(() => { Thread.Sleep(500); Hold(guid, pressed); }).Start();
+            new Thread(() => { Thread.Sleep(2000); Hold(guid, pressed); }).Start(); // once the capture has noted what is held
             using (new System.Threading.Timer(_ => manager.AcquireCancel = true, null, 10000, Timeout.Infinite))
             {
                 int button = manager.AcquireFromOne(IntPtr.Zero, device);
