@@ -195,17 +195,15 @@ namespace BrineRa.Managers
     public class DirectSoundDevice
     {
         public string Id { get; }
-        public string Name { get; }
 
         public DirectSoundDevice(string productName)
         {
             Id = productName;
-            Name = productName;
         }
 
         public override string ToString()
         {
-            return Name;
+            return Id;
         }
     }
 

@@ -2,7 +2,6 @@
 // replayed from a recording carries, with iRacing's values (irsdk_Flags, irsdk_EngineWarnings).
 // Only the named bits that BrineRa uses are named; a recording may set any other bit by number.
 using System;
-using System.Collections.Generic;
 
 namespace iRacingSdkWrapper.Bitfields
 {
@@ -50,7 +49,7 @@ namespace iRacingSdkWrapper.Bitfields
 
         public override string ToString()
         {
-            return BitNames.Describe(value);
+            return value.ToString();
         }
     }
 
@@ -67,37 +66,6 @@ namespace iRacingSdkWrapper.Bitfields
         public bool Contains(EngineWarnings warnings)
         {
             return (value & warnings) == warnings;
-        }
-
-        public override string ToString()
-        {
-            return BitNames.Describe(value);
-        }
-    }
-
-    internal static class BitNames
-    {
-        /// <summary>The names of the set bits joined with " | ", unnamed bits in hex; "none" when no bit is set.</summary>
-        internal static string Describe<T>(T value) where T : Enum
-        {
-            ulong bits = Convert.ToUInt64(value);
-            var names = new List<string>();
-            foreach (T flag in Enum.GetValues(typeof(T)))
-            {
-                ulong bit = Convert.ToUInt64(flag);
-                if ((bits & bit) == bit)
-                {
-                    names.Add(flag.ToString());
-                    bits &= ~bit;
-                }
-            }
-
-            if (bits != 0)
-            {
-                names.Add("0x" + bits.ToString("x"));
-            }
-
-            return names.Count == 0 ? "none" : string.Join(" | ", names);
         }
     }
 }
