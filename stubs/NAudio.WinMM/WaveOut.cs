@@ -2,7 +2,7 @@
 // One stand-in speaker, device 0, "Stand-in Speaker". WaveOutEvent.Play() reads what Init gave it on a background
 // thread until it returns nothing, paced in real time (PlaybackState stays Playing while the sound lasts), and writes
 // it as a WAV file into the folder named by AUDIO_OUT when that is set: a new file per Play, playback-0001.wav,
-// playback-0002.wav, ... (the first number not taken there). Then it raises PlaybackStopped. Volume is kept, not applied.
+// playback-0002.wav, ... (the first number not taken there). Volume is kept, not applied.
 // WaveOutEvent does not implement IWavePlayer (that would need Pause and OutputWaveFormat).
 using System;
 using System.Diagnostics;
@@ -36,8 +36,6 @@ namespace NAudio.Wave
         static readonly object FolderLock = new object();
         IWaveProvider _source;
         object _playing;
-
-        public event EventHandler<StoppedEventArgs> PlaybackStopped;
 
         public int DeviceNumber { get; set; } = -1;
 
@@ -76,7 +74,6 @@ namespace NAudio.Wave
 
         void Run(object playing)
         {
-            Exception error = null;
             WaveFileWriter file = null;
             try
             {
@@ -95,9 +92,9 @@ namespace NAudio.Wave
                         Thread.Sleep((int)ahead);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                error = e;
+                // a source that fails ends the playback
             }
             finally
             {
@@ -106,7 +103,6 @@ namespace NAudio.Wave
 
             if (Interlocked.CompareExchange(ref _playing, null, playing) == playing)
                 PlaybackState = PlaybackState.Stopped;
-            PlaybackStopped?.Invoke(this, new StoppedEventArgs(error));
         }
 
         static WaveFileWriter NewFile(WaveFormat format)

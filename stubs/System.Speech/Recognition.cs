@@ -5,8 +5,9 @@
 // recognition runs are heard when it runs again; a file that got shorter is read again from its start.
 // Each line, trimmed, raises SpeechDetected, then SpeechRecognized (Result.Text = the phrase as its grammar has it) if
 // it matches a phrase of a loaded grammar regardless of case (higher Priority first), else SpeechRecognitionRejected.
-// These events come on a background thread. RecognizeAsyncStop/Cancel stop at once and raise RecognizeCompleted;
-// RequestRecognizerUpdate raises RecognizerUpdateReached at once on the caller's thread.
+// These events come on a background thread. RecognizeAsyncStop/Cancel stop at once and raise RecognizeCompleted.
+// The recognizer pauses for an update between recognitions: after RequestRecognizerUpdate, RecognizerUpdateReached
+// is raised when RecognizeAsync next starts, on its caller's thread.
 // The stream given to SetInputToAudioStream is read and thrown away on a thread of its own while recognizing.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -28,6 +29,7 @@ namespace System.Speech.Recognition
         Stream _audio;
         volatile bool _recognizing;
         volatile bool _disposed;
+        volatile bool _updateRequested;
 
         public event EventHandler<RecognizeCompletedEventArgs> RecognizeCompleted;
         public event EventHandler<RecognizerUpdateReachedEventArgs> RecognizerUpdateReached;
@@ -81,6 +83,12 @@ namespace System.Speech.Recognition
                     throw new InvalidOperationException("Recognition is already running.");
                 _recognizing = true;
             }
+
+            if (_updateRequested)
+            {
+                _updateRequested = false;
+                RecognizerUpdateReached?.Invoke(this, new RecognizerUpdateReachedEventArgs());
+            }
         }
 
         public void RecognizeAsyncStop()
@@ -102,7 +110,7 @@ namespace System.Speech.Recognition
 
         public void RequestRecognizerUpdate()
         {
-            RecognizerUpdateReached?.Invoke(this, new RecognizerUpdateReachedEventArgs());
+            _updateRequested = true;
         }
 
         public void Dispose()

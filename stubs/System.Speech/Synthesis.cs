@@ -1,9 +1,10 @@
 // Stand-in for System.Speech.Synthesis (the Windows speech synthesizer); not the real library.
 // It hands speech on to Debian's espeak-ng. The voices are those that `espeak-ng --voices` lists (VoiceInfo.Name is
-// espeak-ng's voice name, e.g. "English_(America)"); Rate -10..10 becomes -s 175 * 2^(Rate/10) words a minute
-// (87..350) and Volume 0..100 becomes -a 0..200. Speak(text) writes the text to standard output as "Speech: <text>"
-// and, when SetOutputToWaveStream gave a stream, writes espeak-ng's WAV (22050 Hz, 16 bit, mono) into it; without
-// such a stream nothing is played. Without espeak-ng there are no voices and nothing goes into the stream.
+// espeak-ng's voice name, e.g. "English_(America)"), its default voice English_(Great_Britain) first; Rate -10..10
+// becomes -s 175 * 2^(Rate/10) words a minute (87..350) and Volume 0..100 becomes -a 0..200. Speak(text) writes the
+// text to standard output as "Speech: <text>" and, when SetOutputToWaveStream gave a stream, writes espeak-ng's WAV
+// (22050 Hz, 16 bit, mono) into it; without such a stream nothing is played. Without espeak-ng there are no voices
+// and nothing goes into the stream.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -40,6 +41,7 @@ namespace System.Speech.Synthesis
                 var lines = (Espeak("--voices") ?? "").Split('\n').Skip(1);
                 _voices = lines.Select(l => l.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries))
                     .Where(w => w.Length >= 5)
+                    .OrderBy(w => w[4] != "gmw/en") // espeak-ng's default voice ("en", used without -v) first, as Windows lists its own
                     .Select(w => new InstalledVoice(new VoiceInfo(w[3], w[4])))
                     .ToList().AsReadOnly();
             }

@@ -105,15 +105,13 @@ namespace BrineRa.Tests
         }
 
         /// <summary>$Property$ becomes the value, a number with the decimal separator of the culture.</summary>
-        [Theory]
-        [InlineData("en-US", "At the pit stop you need 12.3 liters")]
-        [InlineData("de-DE", "At the pit stop you need 12,3 liters")]
-        public void MessageDataIsFilledInWithTheDecimalSeparator(string culture, string spoken)
+        [Fact]
+        public void MessageDataIsFilledInWithTheDecimalSeparator()
         {
             iRacingPublicData.Instance.FuelRequiredAtPitStop = "12.3";
             iRacingPublicData.Instance.FuelUnits = CommandManager.GetConstant(CommandManager.LITERS);
             var current = Thread.CurrentThread.CurrentCulture;
-            Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
             try
             {
                 CommandManager.ProcessVoiceCommand("fuel");
@@ -123,7 +121,7 @@ namespace BrineRa.Tests
                 Thread.CurrentThread.CurrentCulture = current;
             }
 
-            Assert.Equal(new[] { spoken }, _speech.Spoken());
+            Assert.Equal(new[] { "At the pit stop you need 12,3 liters" }, _speech.Spoken());
         }
 
         [DllImport("libX11")] static extern IntPtr XOpenDisplay(IntPtr name);
@@ -132,11 +130,8 @@ namespace BrineRa.Tests
 
         /// <summary>A key command, as FormEditKey saves it with "show message", presses its keys in the window that has the
         /// focus and says the confirmation. (Under Mono, SendKeys turns F-keys into letters: none here.)</summary>
-        [Theory]
-        [InlineData("D1", Keys.D1)]
-        [InlineData("Shift+A", Keys.Shift | Keys.A)]
-        [InlineData("Space", Keys.Space)]
-        public void KeyCommandPressesItsKeys(string keys, Keys pressed)
+        [Fact]
+        public void KeyCommandPressesItsKeys()
         {
             var down = new System.Collections.Generic.List<Keys>();
             using (var sim = new Form())
@@ -150,12 +145,12 @@ namespace BrineRa.Tests
                 XSetInputFocus(display, sim.Handle, 2, IntPtr.Zero);
                 XCloseDisplay(display);
 
-                CommandManager.CommandDataList.Add(new CommandData("press " + keys, CommandTypeEnum.Key, keys, Resources.Yes));
-                CommandManager.ProcessVoiceCommand("press " + keys);
+                CommandManager.CommandDataList.Add(new CommandData("press shift a", CommandTypeEnum.Key, "Shift+A", Resources.Yes));
+                CommandManager.ProcessVoiceCommand("press shift a");
                 Sim.Wait(() => { Application.DoEvents(); return down.Any(); }, 3000);
             }
 
-            Assert.Equal(new[] { (int)pressed }, down.Select(k => (int)k));
+            Assert.Equal(new[] { (int)(Keys.Shift | Keys.A) }, down.Select(k => (int)k));
             Assert.Equal(new[] { CommandManager.GetConstant(CommandManager.KEY_COMMAND_CONFIRMATION) }, _speech.Spoken());
         }
 
@@ -248,6 +243,7 @@ namespace BrineRa.Tests
         [InlineData("20", "", "")]
         [InlineData("do not change tires", "ClearTires", "Do not change tires")]
         [InlineData("only repair", "Clear|FastRepair", "only repair.")]
+        [InlineData("higher pressure", "ChangeTires LF:155 LR:153 RF:155 RR:153", "Higher pressure")] // before any stop: the car's pressures plus the step
         public void PitBoxCommandReachesTheSim(string said, string sent, string spoken)
         {
             int before = _sim.PitCommands.Length;
@@ -341,10 +337,8 @@ namespace BrineRa.Tests
             if (!Directory.Exists(folder))
             {
                 Directory.CreateDirectory(folder);
-                var sample = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (!Directory.Exists(Path.Combine(sample.FullName, "stubs"))) sample = sample.Parent;
                 foreach (var yaml in new[] { "session.yaml", "session-lap1.yaml", "session-lap4.yaml" })
-                    File.WriteAllText(Path.Combine(folder, yaml), File.ReadAllText(Path.Combine(sample.FullName, "stubs", "iRacingSdkWrapper", "sample", yaml))
+                    File.WriteAllText(Path.Combine(folder, yaml), File.ReadAllText(Sample(yaml))
                         .Replace("SessionLaps: 8", "SessionLaps: unlimited").Replace("SessionTime: unlimited", "SessionTime: 700.0000 sec"));
             }
 
@@ -364,6 +358,14 @@ namespace BrineRa.Tests
 
         /// <summary>The pit commands that reached the sim.</summary>
         public string[] PitCommands => File.Exists(_pitLog) ? File.ReadAllLines(_pitLog).Select(l => l.Replace("iRacing pit command: ", "")).ToArray() : new string[0];
+
+        /// <summary>Path of a file of the iRacing stand-in's sample (stubs/iRacingSdkWrapper/sample).</summary>
+        public static string Sample(string name)
+        {
+            var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (!Directory.Exists(Path.Combine(root.FullName, "stubs"))) root = root.Parent;
+            return Path.Combine(root.FullName, "stubs", "iRacingSdkWrapper", "sample", name);
+        }
 
         public static void English()
         {

@@ -124,13 +124,13 @@ namespace BrineRa.Tests
             }
         }
 
-        private static T Find<T>(Control root, string name) where T : Control => (T)root.Controls.Find(name, true).Single();
+        internal static T Find<T>(Control root, string name) where T : Control => (T)root.Controls.Find(name, true).Single();
 
         private static List<string> Names(ListView list) => list.Items.Cast<ListViewItem>().Select(i => ((CommandData)i.Tag).Command).OrderBy(n => n).ToList();
 
         /// <summary>Runs start while a timer closes each message box and hands each dialog of type T to act, again after
         /// each message box (with the number shown so far); returns how many message boxes were shown.</summary>
-        private static int Drive<T>(Action start, Action<T, int> act) where T : Form
+        internal static int Drive<T>(Action start, Action<T, int> act) where T : Form
         {
             var boxes = new HashSet<Form>();
             var acted = new HashSet<Tuple<Form, int>>();

@@ -7,12 +7,11 @@ using System.Windows.Forms;
 using BrineRa.Commands;
 using BrineRa.Helpers;
 using BrineRa.Managers;
-using SharpDX.DirectInput;
 using Xunit;
 
 namespace BrineRa.Tests
 {
-    /// <summary>Jobs 5, 6 and 13 as the program joins JoystickManager, JoystickInfo and FormMain, with devices and
+    /// <summary>Jobs 5, 6 and 13 as the program joins FormConfig, FormSelectDevice, FormCapture and FormMain, with devices and
     /// pressed buttons written to the DirectInput stand-in's state file and spoken text read from standard output.</summary>
     public class JoystickTests : IDisposable
     {
@@ -39,29 +38,33 @@ namespace BrineRa.Tests
             Console.SetOut(_console);
         }
 
-        /// <summary>Job 13: the device picked waits (FormCapture's AcquireFromOne) for a new press, skipping what is held
-        /// when it starts; saved as FormConfig saves it, FormListDevices lists it, a keyboard key by its name.</summary>
+        /// <summary>Job 13: FormConfig's "Select device..." lists the devices (FormSelectDevice); the one picked waits in
+        /// FormCapture for a new press, skipping what is held when it starts; FormConfig saves it and FormListDevices lists
+        /// it, a keyboard key by its name.</summary>
         [Theory]
         [InlineData(Wheel, "3 7", "3 7 5", "5")]
         [InlineData(Keyboard, "LeftControl LeftShift", "LeftControl LeftShift F1", "F1")]
         public void CapturedButtonIsSavedAndListed(string guid, string held, string pressed, string listed)
         {
             Hold(guid, held);
-            var manager = new JoystickManager(IntPtr.Zero);
-            var device = manager.GetDevices().Single(d => d.Guid == new Guid(guid));
-            new Thread(() => { Thread.Sleep(2000); Hold(guid, pressed); }).Start(); // once the capture has noted what is held
-            using (new System.Threading.Timer(_ => manager.AcquireCancel = true, null, 10000, Timeout.Infinite))
+            using (var config = new FormConfig())
             {
-                int button = manager.AcquireFromOne(IntPtr.Zero, device);
-                LiteDbManager.AddDevice(device.Guid.ToString(), device.DeviceName, button, device.DeviceType == DeviceType.Keyboard);
+                config.Show();
+                var select = config.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Select device...");
+                DialogTests.Drive<FormSelectDevice>(select.PerformClick, (dialog, shown) =>
+                {
+                    var devices = DialogTests.Find<ListBox>(dialog, "listBox1");
+                    devices.SelectedItem = devices.Items.Cast<JoystickInfo>().Single(d => d.Guid == new Guid(guid));
+                    new Thread(() => { Thread.Sleep(2000); Hold(guid, pressed); }).Start(); // once the capture has noted what is held
+                    DialogTests.Find<Button>(dialog, "buttonOK").PerformClick();
+                });
             }
-            manager.Dispose();
 
             using (var list = new FormListDevices())
             {
                 list.Show();
                 var item = ((ListView)list.Controls.Find("lvwDevices", true)[0]).Items.Cast<ListViewItem>().Single();
-                Assert.Equal(new[] { device.DeviceName, listed }, new[] { item.Text, item.SubItems[1].Text });
+                Assert.Equal(new[] { guid == Wheel ? "Stand-in Wheel" : "Keyboard", listed }, new[] { item.Text, item.SubItems[1].Text });
             }
         }
 

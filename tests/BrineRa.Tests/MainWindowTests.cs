@@ -6,11 +6,14 @@ using System.Reflection;
 using System.Windows.Forms;
 using BrineRa.Commands;
 using BrineRa.Helpers;
+using BrineRa.Managers;
+using BrineRa.Simulator;
 using Xunit;
 
 namespace BrineRa.Tests
 {
-    /// <summary>Jobs 1, 8, 9, 17 and 19: the start, the main window's alarm, the configuration dialog and the error dialog.</summary>
+    /// <summary>Jobs 1, 8, 9, 16 to 19: the start, the main window's alarm, the configuration dialog, the testing window, the
+    /// error dialog and the update check.</summary>
     public class MainWindowTests
     {
         /// <summary>Job 1: a second start of the program only asks the first (started hidden) to show itself, and ends.</summary>
@@ -100,6 +103,57 @@ namespace BrineRa.Tests
             }
 
             Assert.False(KeyRegistryHelper.IsTaskEnabled());
+        }
+
+        /// <summary>Job 16: in a session of user 207726 the main window shows the log button; it opens the testing window,
+        /// whose logs fill from the sim.</summary>
+        [Fact]
+        public void LogButtonOfItsUserOpensTheTestingWindowWithItsLogs()
+        {
+            string folder = Path.Combine(TestEnvironment.Folder, "tester");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "session-lap1.yaml"), File.ReadAllText(Sim.Sample("session-lap1.yaml")).Replace("412345", "207726"));
+            File.Copy(TestEnvironment.DataFile(Path.Combine("Commands", "parked.replay")), Path.Combine(folder, "parked.replay"), true);
+            Environment.SetEnvironmentVariable("IRACING_REPLAY", Path.Combine(folder, "parked.replay"));
+            DataUpdater.ForceUpdate(); // session info and recognizer anew, as in a new process
+            VoiceRecognitionManager.SelectedInputAudioDeviceId = null;
+            try
+            {
+                using (var main = new FormMain())
+                {
+                    main.Show();
+                    var log = Field<Button>(main, "buttonLog");
+                    Assert.True(WaitFor(() => { Application.DoEvents(); return log.Visible; }, 20000));
+                    log.PerformClick();
+                    using (var testing = Application.OpenForms.OfType<FormTesting>().Single())
+                    {
+                        var runtime = (ListBox)testing.Controls.Find("listBoxSessionInfo", true)[0];
+                        Assert.True(WaitFor(() => { Application.DoEvents(); return runtime.Items.Count > 0; }, 5000));
+                        testing.Close();
+                    }
+
+                    main.Close();
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("IRACING_REPLAY", null);
+            }
+        }
+
+        /// <summary>Job 18: the main window's first show hands the update feed setting to the update check.</summary>
+        [Fact]
+        public void FirstShowChecksTheUpdateFeed()
+        {
+            ConfigHelper.FEED_URL = "file://" + Path.Combine(TestEnvironment.Folder, "feed.xml");
+            VoiceRecognitionManager.SelectedInputAudioDeviceId = null; // a new recognizer, as at the program's start
+            using (var main = new FormMain())
+            {
+                main.Show();
+                main.Close();
+            }
+
+            Assert.Equal(ConfigHelper.FEED_URL, typeof(AutoUpdaterDotNET.AutoUpdater).GetProperty("AppCastUrl", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
         }
 
         /// <summary>Job 17: the error dialog shows the exception and the one inside it.</summary>

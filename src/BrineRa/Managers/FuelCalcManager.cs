@@ -1143,6 +1143,7 @@ namespace BrineRa.Managers
 
             if (pressure != 0)
             {
+                if (iRacingData.PitSvLFP == 0) GetTirePressures();
                 iRacingData.PitSvLFP += pressure;
                 iRacingData.PitSvLRP += pressure;
                 iRacingData.PitSvRFP += pressure;

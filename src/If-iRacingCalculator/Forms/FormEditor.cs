@@ -194,7 +194,11 @@ namespace BrineRa
                                 selected.SubItems[4].Text = f.CommandData.Message;
                                 selected.Tag = f.CommandData;
                             }
-                            else { f.CommandData.Command = selected.Text; f.CommandData.Message = selected.SubItems[4].Text; }
+                            else
+                            {
+                                f.CommandData.Command = selected.Text;
+                                f.CommandData.Message = selected.SubItems[4].Text;
+                            }
                         }
                         else if (CheckForDuplicateCommands(f.CommandData.Command))
                             AddCommandRow(f.CommandData, true);
@@ -344,7 +348,12 @@ namespace BrineRa
                                 ((CommandData)selected.Tag).Action = f.CommandData.Action;
                                 ((CommandData)selected.Tag).Message = f.CommandData.Message;
                             }
-                            else { f.CommandData.Command = selected.Text; f.CommandData.Action = selected.SubItems[3].Text; f.CommandData.Message = selected.SubItems[4].Text; }
+                            else
+                            {
+                                f.CommandData.Command = selected.Text;
+                                f.CommandData.Action = selected.SubItems[3].Text;
+                                f.CommandData.Message = selected.SubItems[4].Text;
+                            }
                         }
                         else if (CheckForDuplicateCommands(f.CommandData.Command))
                             AddCommandRow(f.CommandData, true);

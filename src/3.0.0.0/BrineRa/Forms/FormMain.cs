@@ -169,6 +169,7 @@ namespace BrineRa
 
             // Update object reference.
             VoiceRecognitionManager.InputVolume += VoiceRecognitionManager_InputVolume;
+            VoiceRecognitionManager.EnableVoiceRecognition += VoiceRecognitionManager_EnableVoiceRecognition;
 
             labelInputDevice.Text = VoiceRecognitionManager.GetInputDeviceName();
 
@@ -420,6 +421,7 @@ namespace BrineRa
 
             // Stop voice recognition.
             VoiceRecognitionManager.InputVolume -= VoiceRecognitionManager_InputVolume;
+            VoiceRecognitionManager.EnableVoiceRecognition -= VoiceRecognitionManager_EnableVoiceRecognition;
             VoiceRecognitionManager.StopRecognition();
 
             if (final)
