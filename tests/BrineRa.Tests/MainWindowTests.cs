@@ -12,7 +12,7 @@ using Xunit;
 
 namespace BrineRa.Tests
 {
-    /// <summary>Jobs 1, 8, 9, 16 to 19: the start, the main window's alarm, the configuration dialog, the testing window, the
+    /// <summary>Jobs 1, 8, 9 and 16 to 19: the start, the main window's alarm, the configuration dialog, the testing window, the
     /// error dialog and the update check.</summary>
     public class MainWindowTests
     {
