@@ -427,9 +427,9 @@ namespace BrineRa.Helpers
 
         public static UInt16 ReadPercentage(string key, UInt16 defaultValue, UInt16 limit)
         {
-            UInt16 result = ReadValueUShort(key);
+            UInt16 result;
 
-            if (result > limit)
+            if (!UInt16.TryParse(ReadValue(key), out result) || result > limit)
             {
                 return defaultValue;
             }
@@ -537,7 +537,7 @@ namespace BrineRa.Helpers
             }
             catch (ConfigurationErrorsException) { }
 
-            return null;
+            return Build(key, value);
         }
 
         private static ConfigInfo Build(string key, object value)

@@ -16,7 +16,7 @@ namespace BrineRa.Helpers
                     return (key - Keys.D0).ToString();
 
                 case Keys val when val >= Keys.F1 && val <= Keys.F24:
-                    return "F" + key.ToString() + "";
+                    return key.ToString();
 
                 case Keys.Space:
                     return "Space";

@@ -296,16 +296,22 @@ namespace BrineRa.Helpers
             try
             {
                 Process[] procs = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(process));
+                bool killed = true;
                 foreach (Process aProc in procs)
                 {
                     using (aProc)
                     {
-                        aProc.Kill();
-                        aProc.WaitForExit();
+                        try
+                        {
+                            aProc.Kill();
+                            aProc.WaitForExit();
+                        }
+                        catch (InvalidOperationException) { } // it has already exited
+                        catch (Exception) { killed = false; }
                     }
                 }
 
-                return true;
+                return killed;
             }
             catch (Exception) { }
 

@@ -116,6 +116,7 @@ namespace BrineRa.Managers
             {
                 try
                 {
+                    Directory.CreateDirectory(DOCUMENTS_PATH);
                     File.Move(rootJsonFile, _filePath);
                 }
                 catch (Exception)
@@ -501,6 +502,7 @@ namespace BrineRa.Managers
 
             if (!_commands.Any(x => x.Command == FIRST_TIME_INCAR) || String.IsNullOrEmpty(_commands.Where(x => x.Command == FIRST_TIME_INCAR).FirstOrDefault().Message))
             {
+                _commands.RemoveAll(x => x.Command == FIRST_TIME_INCAR && String.IsNullOrEmpty(x.Message));
                 _commands.Add(new CommandData(FIRST_TIME_INCAR, CommandTypeEnum.Event, "Pista $TrackTempCrew$ grados. El soft es $SoF$."));
             }
         }
@@ -581,6 +583,7 @@ namespace BrineRa.Managers
 
             if (!_commands.Any(x => x.Command == FIRST_TIME_INCAR) || String.IsNullOrEmpty(_commands.Where(x => x.Command == FIRST_TIME_INCAR).FirstOrDefault().Message))
             {
+                _commands.RemoveAll(x => x.Command == FIRST_TIME_INCAR && String.IsNullOrEmpty(x.Message));
                 _commands.Add(new CommandData(FIRST_TIME_INCAR, CommandTypeEnum.Event, "Track $TrackTempCrew$ degrees. The SOF is $SoF$."));
             }
         }
@@ -660,6 +663,7 @@ namespace BrineRa.Managers
 
             if (!_commands.Any(x => x.Command == FIRST_TIME_INCAR) || String.IsNullOrEmpty(_commands.Where(x => x.Command == FIRST_TIME_INCAR).FirstOrDefault().Message))
             {
+                _commands.RemoveAll(x => x.Command == FIRST_TIME_INCAR && String.IsNullOrEmpty(x.Message));
                 _commands.Add(new CommandData(FIRST_TIME_INCAR, CommandTypeEnum.Event, "Verfolgen Sie $TrackTempCrew$ Grad. Der SOF ist $SoF$."));
             }
         }

@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -397,6 +398,67 @@ namespace BrineRa.Tests
             FuelCalcManager.Stop();
             Wait(() => !FuelCalcManager.iRacingConnected, 5000);
             Environment.SetEnvironmentVariable("IRACING_REPLAY", null);
+        }
+    }
+
+    /// <summary>What a first start finds: settings never set, and what an earlier version left beside the program.</summary>
+    public class FirstStartTests
+    {
+        /// <summary>Fuel margins never set (empty, as a first start leaves them) open in the configuration with their defaults.</summary>
+        [Fact]
+        public void FuelMarginsNeverSetHaveTheirDefaults()
+        {
+            var margins = new[] { "nudLapsPercent", "nudTimePercent", "nudPitPercent", "nudLapsLiters", "nudTimeLiters", "nudPitLiters" };
+            foreach (var name in new[] { "FuelMarginFinish", "FuelMarginFinishTime", "FuelMarginPitStop" })
+            {
+                ConfigHelper.SetValue(name, string.Empty);
+                ConfigHelper.SetValue(name + "Liters", string.Empty);
+            }
+
+            using (var config = new FormConfig())
+            {
+                config.Show();
+                Assert.Equal(new[] { 75m, 140m, 30m, 2m, 2m, 0.4m },
+                             margins.Select(n => ((NumericUpDown)config.GetType().GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(config)).Value));
+            }
+        }
+
+        /// <summary>An earlier version's settings file, its app settings refused by the reader, and its Commands.json beside
+        /// the program: the program starts (the sample race is spoken) and the commands move to ~/EVBENOR, made for them.</summary>
+        [Fact]
+        public void StartTakesOverWhatAnEarlierVersionLeft()
+        {
+            string folder = Path.Combine(TestEnvironment.Folder, "earlier-version"), home = Path.Combine(folder, "home");
+            Directory.CreateDirectory(home);
+            foreach (var file in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+                File.Copy(file, Path.Combine(folder, Path.GetFileName(file)));
+            string config = Path.Combine(folder, "BrineRa.exe.config");
+            File.WriteAllText(config, File.ReadAllText(config).Replace("<configuration>",
+                "<configuration>\n  <appSettings>\n    <add key=\"ImperialUnits\" value=\"True\" />\n    <set key=\"AutomaticFuel\" value=\"True\" />\n  </appSettings>"));
+            File.WriteAllText(Path.Combine(folder, "Commands.json"), "[]");
+
+            var start = new ProcessStartInfo("mono", "BrineRa.exe background") { UseShellExecute = false, RedirectStandardOutput = true, WorkingDirectory = folder };
+            start.EnvironmentVariables["HOME"] = home;
+            start.EnvironmentVariables["XDG_DATA_HOME"] = Path.Combine(home, ".local", "share");
+            start.EnvironmentVariables["XDG_CONFIG_HOME"] = Path.Combine(home, ".config");
+            foreach (var name in new[] { "SPEECH_INPUT", "DIRECTINPUT_STATE", "AUDIO_OUT" }) start.EnvironmentVariables.Remove(name);
+            start.EnvironmentVariables["IRACING_REPLAY"] = Sim.Sample("race.replay");
+            bool spoken = false;
+            using (var program = Process.Start(start))
+            {
+                program.OutputDataReceived += (s, e) => spoken |= e.Data != null && e.Data.StartsWith("Speech: ");
+                program.BeginOutputReadLine();
+                try
+                {
+                    Assert.True(Sim.Wait(() => spoken, 30000), "the program did not start");
+                }
+                finally
+                {
+                    program.Kill();
+                }
+            }
+
+            Assert.True(File.Exists(Path.Combine(home, "EVBENOR", "Commands.json")));
         }
     }
 }
