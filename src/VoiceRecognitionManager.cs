@@ -73,6 +73,7 @@ namespace BrineRa.Managers
 
         public static bool InitializeSpeechRecognitionEngine()
         {
+            DisposeSpeechRecognitionEngine();
             Initialized = false;
 
             InputAudioDevices = GetInputDevices();
@@ -86,7 +87,7 @@ namespace BrineRa.Managers
             if (!InputAudioDevices.Any())
                 return false;
 
-            if (deviceId != null && deviceId == SelectedInputAudioDeviceId)
+            if (deviceId != null && deviceId == SelectedInputAudioDeviceId && _speechEngine != null)
             {
                 if (_inputPeakMeter != null) _inputPeakMeter.MinDb = testMicrophone ? -80 : ConfigHelper.WaveInMinDb;
 
@@ -229,14 +230,18 @@ namespace BrineRa.Managers
 
         private static void WaveInStream_DataAvailable(object sender, WaveInEventArgs e)
         {
-            lock (_speechStreamer)
+            var speechStreamer = _speechStreamer;
+            if (speechStreamer == null)
+                return;
+
+            lock (speechStreamer)
             {
                 _bufferedWaveProvider.AddSamples(e.Buffer, 0, e.BytesRecorded);
                 var sampleCount = e.BytesRecorded * 8 / _bufferedWaveProvider.WaveFormat.BitsPerSample;
                 var floatArray = new float[sampleCount];
                 var read = _inputPeakMeter.Read(floatArray, 0, sampleCount);
                 var buffer = ConvertFloatToByte(floatArray, read);
-                _speechStreamer.Write(buffer, 0, buffer.Count());
+                speechStreamer.Write(buffer, 0, buffer.Count());
             }
         }
 
@@ -292,7 +297,7 @@ namespace BrineRa.Managers
 
         public static void DisposeSpeechRecognitionEngine()
         {
-            if (!Initialized)
+            if (!Initialized && _inputStream == null)
                 return;
 
             if (_speechEngine != null)
@@ -337,7 +342,7 @@ namespace BrineRa.Managers
 
                 //if ( selected language recognizer doesn't exist, use the first one that does...
                 var recognizer = SpeechRecognitionEngine.InstalledRecognizers()
-                    .Where(c => c.Culture.Name.Equals(Language, StringComparison.InvariantCultureIgnoreCase))
+                    .Where(c => c.Culture.Name.Equals(Language, StringComparison.InvariantCultureIgnoreCase) || c.Culture.Parent.Name.Equals(Language, StringComparison.InvariantCultureIgnoreCase))
                     .FirstOrDefault();
 
                 if (recognizer != null)

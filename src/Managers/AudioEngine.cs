@@ -109,10 +109,13 @@ namespace BrineRa.Managers
             if (string.IsNullOrEmpty(text))
                 return;
 
-            if (_worker == null)
-                Initialize();
+            lock (_sync)
+            {
+                if (_worker == null)
+                    Initialize();
 
-            _messages.Add(text);
+                _messages.Add(text);
+            }
         }
 
         private static void Run(object state)

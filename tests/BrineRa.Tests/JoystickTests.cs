@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -118,6 +119,28 @@ namespace BrineRa.Tests
 
             Hold(Wheel, "5");
             Assert.True(WaitFor(() => _spoken.ToString().Contains("Speech: Button five pressed")));
+        }
+
+        /// <summary>Jobs 5 and 6: the capture of FormMain's JoystickManager, started again while it runs or after it is stopped,
+        /// still reports the presses.</summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void CaptureStartsAgain(bool stopFirst)
+        {
+            using (var form = new Form())
+            using (var manager = new JoystickManager(form.Handle))
+            {
+                bool pressed = false;
+                manager.ButtonChangeState += (sender, info) => pressed |= info.IsButtonPressed(5);
+                manager.AttachDevices(new List<Guid> { new Guid(Wheel) });
+                manager.StartCaptureButton();
+                if (stopFirst) manager.StopCaptureButton();
+                manager.StartCaptureButton();
+
+                Hold(Wheel, "5");
+                Assert.True(WaitFor(() => pressed));
+            }
         }
 
         void StartMain(bool pttInverted, bool vrToggle)

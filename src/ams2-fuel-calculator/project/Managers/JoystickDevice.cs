@@ -30,6 +30,8 @@ namespace BrineRa.Managers
         public bool Acquire(IntPtr handle)
         {
             isDisposed = false;
+            if (joystick != null) joystick.Disposed -= joystick_Disposed;
+            if (_keyboard != null) _keyboard.Disposed -= _keyboard_Disposed;
 
             if (this.JoystickInfo.DeviceType == SharpDX.DirectInput.DeviceType.Keyboard)
             {
@@ -148,6 +150,7 @@ namespace BrineRa.Managers
                     joystick.Unacquire();
                     joystick.SetNotification(null);
                     AsyncDispose(DeviceType.Joystick,joystick);
+                    joystick = null;
                 }
                 catch (Exception)
                 {
@@ -165,6 +168,7 @@ namespace BrineRa.Managers
                     _keyboard.Unacquire();
                     _keyboard.SetNotification(null);
                     AsyncDispose(DeviceType.Keyboard, _keyboard);
+                    _keyboard = null;
                 }
                 catch (Exception)
                 {
@@ -185,8 +189,13 @@ namespace BrineRa.Managers
                 var dt = DateTime.Now;
                 Thread.CurrentThread.IsBackground=true;
 
-                var n = joystick.Information.InstanceName;
-
+                try
+                {
+                    var n = joystick.Information.InstanceName;
+                }
+                catch (Exception)
+                {
+                }
 
                 try
                 {
@@ -208,7 +217,13 @@ namespace BrineRa.Managers
                 var dt = DateTime.Now;
                 Thread.CurrentThread.IsBackground = true;
 
-                var n = keyboard.Information.InstanceName;
+                try
+                {
+                    var n = keyboard.Information.InstanceName;
+                }
+                catch (Exception)
+                {
+                }
 
                 try
                 {

@@ -21,7 +21,7 @@ namespace BrineRa.Managers
         public DeviceType DeviceType { get; set; }
         public string DeviceName { get; set; }
 
-        int[] avoidButtons = new int[32];
+        int[] avoidButtons = new int[128];
         public bool HasChange { get; internal set; }
 
         /// <summary>

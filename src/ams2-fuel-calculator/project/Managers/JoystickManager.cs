@@ -95,8 +95,8 @@ namespace BrineRa.Managers
             _buttonPressesListenerWork = Task.Factory.StartNew(() => ListenButtonPressed(_cancellationTokenSource.Token), _cancellationTokenSource.Token)
             .ContinueWith(tsk =>
             {
-                tsk.Exception.Flatten().Handle(ex => true);
-            }, TaskContinuationOptions.OnlyOnFaulted);
+                tsk.Exception?.Flatten().Handle(ex => true);
+            });
         }
 
         public void StopCaptureButton()
@@ -459,7 +459,13 @@ namespace BrineRa.Managers
 
                 Thread.CurrentThread.IsBackground=true;
 
-                var n = joystick.Information.InstanceName;
+                try
+                {
+                    var n = joystick.Information.InstanceName;
+                }
+                catch (Exception)
+                {
+                }
 
                 try
                 {
