@@ -94,7 +94,7 @@ namespace BrineRa.Simulator
 
         public float UserMaxFuelLap
         {
-            get { return Sessions.Max(a => a.AverageLapFuel); }
+            get { return Sessions.Select(a => a.AverageLapFuel).DefaultIfEmpty().Max(); }
         }
 
         public float UserFastestLapFuel
@@ -105,7 +105,7 @@ namespace BrineRa.Simulator
 
                 if (qualifyFuel > 0) return qualifyFuel;
 
-                return Sessions.Max(a => a.UserFastestLapFuel);
+                return Sessions.Select(a => a.UserFastestLapFuel).DefaultIfEmpty().Max();
             }
         }
 
@@ -515,12 +515,15 @@ namespace BrineRa.Simulator
                     // Lock is used for any other operations of instance.
                     System.Threading.Monitor.Enter(_lock);
 
-                    // create the instance
-                    EvbenorSessionInfo session = new EvbenorSessionInfo();
-                    EvbenorSessionInfo old = System.Threading.Interlocked.Exchange(ref _instance, session);
+                    // create the instance, unless another thread did while this one waited for the lock
+                    if (_instance == null)
+                    {
+                        EvbenorSessionInfo session = new EvbenorSessionInfo();
+                        EvbenorSessionInfo old = System.Threading.Interlocked.Exchange(ref _instance, session);
 
-                    // reset the new instance
-                    _instance.Clear();
+                        // reset the new instance
+                        _instance.Clear();
+                    }
 
                     // release lock
                     System.Threading.Monitor.Exit(_lock);

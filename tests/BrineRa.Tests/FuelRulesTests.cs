@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using BrineRa.Helpers;
 using Xunit;
@@ -11,7 +12,7 @@ namespace BrineRa.Tests
         private static int session = 3000;
 
         private static FuelCalcReplay Stint(bool timed, bool byLitres, bool imperial = false, bool automaticFuel = false,
-                                            string car = null, string carShort = null)
+                                            string car = null, string carShort = null, Func<string, string> edit = null)
         {
             ConfigHelper.ImperialUnits = imperial;
             ConfigHelper.AutomaticFuel = automaticFuel;
@@ -32,7 +33,7 @@ namespace BrineRa.Tests
 
             text = text.Replace("CarScreenName: Rule Car GT", "CarScreenName: " + (car ?? "Rule Car GT"))
                        .Replace("CarScreenNameShort: Rule Car", "CarScreenNameShort: " + (carShort ?? "Rule Car"));
-            return FuelCalcReplay.RunText(text);
+            return FuelCalcReplay.RunText(edit == null ? text : edit(text));
         }
 
         // Lap-limited (4 laps): 4 - 0.43 = 3.57 laps left. Timed (600 s, 567.5 s left, 22.5 s into the lap, 60 s laps):
@@ -82,6 +83,31 @@ namespace BrineRa.Tests
 
             Assert.Equal(onGrid, stint.At(2)["FuelRemaining"]);
             Assert.Equal(racing, stint.At(52.5)["FuelRemaining"]);
+        }
+
+        // A caution with only its Caution bit set (not waving) from 0.29 to 0.36, at 0.07 L over 0.07 lap: no fuel reading
+        // is taken under it, so 0.29 to the pit entry at 0.57 (0.56 L) is one reading of 2 L a lap; read apart, the
+        // caution's 1 L a lap and the 2.33 after it would bring the average down to 1.78.
+        [Fact]
+        public void NoFuelReadingIsTakenUnderCaution()
+        {
+            var stint = Stint(timed: false, byLitres: false, edit: text => text.Replace(
+                "repeat 3 SessionTime+=7.5 SessionTimeRemain+=-7.5 FuelLevel+=-0.28 LapDistPct+=0.14 CarIdxLapDistPct+=0,0.14",
+                "repeat 2 SessionTime+=7.5 SessionTimeRemain+=-7.5 FuelLevel+=-0.28 LapDistPct+=0.14 CarIdxLapDistPct+=0,0.14\n" +
+                "SessionTime+=7.5 SessionTimeRemain+=-7.5 FuelLevel+=-0.07 LapDistPct+=0.07 CarIdxLapDistPct+=0,0.07 SessionFlags=Caution\n" +
+                "set SessionFlags=Green FuelLevel+=-0.21 LapDistPct+=0.07 CarIdxLapDistPct+=0,0.07"));
+
+            Assert.Equal("2.0", stint.At(60)["AverageFuel"]);
+        }
+
+        // Session info that lists CameraInfo after DriverInfo, not before, is read all the same.
+        [Fact]
+        public void SessionInfoWithCameraInfoAfterDriverInfoIsRead()
+        {
+            var stint = Stint(timed: false, byLitres: false,
+                              edit: text => text.Replace("CarSetup:", "CameraInfo:\n Groups:\n - GroupNum: 1\n   GroupName: Nose\nCarSetup:"));
+
+            Assert.Equal("6.2", stint.At(52.5)["FuelRemaining"]);
         }
     }
 }

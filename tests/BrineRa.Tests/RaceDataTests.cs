@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using BrineRa.Helpers;
+using BrineRa.Managers;
+using BrineRa.Simulator;
 using Xunit;
 
 namespace BrineRa.Tests
@@ -50,6 +54,33 @@ namespace BrineRa.Tests
             Assert.Equal("10.0", shown["FuelRemaining"]);
             Assert.Equal("5.1", shown["EstimatedLaps"]);
             Assert.Equal("8.0", shown["RemainLaps"]);
+        }
+
+        // The session marks the frames where the leader changes: Cy Lead leading at 30 s, and you at 35 s, though Cy comes
+        // after you in the results.
+        [Fact]
+        public void LeaderChangeIsKeptWhateverCarComesAfter()
+        {
+            var changes = new List<double>();
+            EventHandler<FuelCalcEventArgs> onEvent = (sender, e) =>
+            {
+                if (e.Event == FuelCalcEventEnum.DataUpdated && EvbenorSessionInfo.Instance.CurrentSession.LeaderChanged)
+                {
+                    changes.Add(EvbenorSessionInfo.Instance.CurrentSession.SessionTime);
+                }
+            };
+
+            FuelCalcManager.FuelCalcEvent += onEvent;
+            try
+            {
+                FuelCalcReplay.Run(TestEnvironment.DataFile("RaceData/leader.replay"));
+            }
+            finally
+            {
+                FuelCalcManager.FuelCalcEvent -= onEvent;
+            }
+
+            Assert.Equal(new[] { 30.0, 35.0 }, changes);
         }
     }
 }

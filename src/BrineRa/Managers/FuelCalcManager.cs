@@ -730,7 +730,7 @@ namespace BrineRa.Managers
 
         private static bool IsCautionFlag(SessionFlag flags)
         {
-            return flags.Contains(SessionFlags.Caution | SessionFlags.CautionWaving);
+            return flags.Contains(SessionFlags.Caution) || flags.Contains(SessionFlags.CautionWaving);
         }
 
         private static void CalcAndSetFuelToLeaveWith()
@@ -1534,7 +1534,7 @@ namespace BrineRa.Managers
                 return;
             }
 
-            if (iRacingData.UserFuelToLeaveWith > 0)
+            if (iRacingData.UserFuelToLeaveWith > iRacingData.FuelRemaining)
             {
                 iRacing.PitCommands.AddFuel(
                         GetFuelFromCarMetricsByAmount(iRacingData.UserFuelToLeaveWith - iRacingData.FuelRemaining));

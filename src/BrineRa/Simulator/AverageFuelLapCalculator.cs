@@ -49,7 +49,7 @@ namespace BrineRa.Simulator
       var laps = new List<LapContainer>();
       while (Queue.TryDequeue(out var lap))
       {
-        if (laps.Count > DROP_LAPS)
+        if (laps.Count >= DROP_LAPS)
         {
           break;
         }

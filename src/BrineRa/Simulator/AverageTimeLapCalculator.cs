@@ -46,7 +46,7 @@ namespace BrineRa.Simulator
       CalculationLaps.Clear();
       while (Queue.TryDequeue(out var lap))
       {
-        if (laps.Count > DROP_LAPS)
+        if (laps.Count >= DROP_LAPS)
         {
           break;
         }
@@ -230,7 +230,7 @@ namespace BrineRa.Simulator
       }
       var index = 0;
       var weightsValue = WeightsValues[Weights.NonLeaderQualLap];
-      var lC = new LapContainer(driverFastesLapTime, Weights.NonLeaderRaceLapsExceptOpeningLap, weightsValue);
+      var lC = new LapContainer(driverFastesLapTime, Weights.NonLeaderQualLap, weightsValue);
       while (!IsQueueFull() && count > 0)
       {
         index++;

@@ -21,6 +21,8 @@ namespace BrineRa.Simulator
             this.user_position_adjust = 0;
             this.calculated_irating = 0;
             this.last_position = 0;
+            this.DriverCount = 0;
+            this.LowerPosition = 0;
                
             var user_driver = driverList.FirstOrDefault(c => c.CarIdx == userCarIdx);
             if (user_driver != null)

@@ -13,6 +13,7 @@ namespace BrineRa.Data
         private float _lastTrackAirTemp;
         private float _lastTrackTemp;
         private float _lastTrackTempCrew;
+        private string _lastTempLabel;
         private string _estimatedLaps;
         private string _pitOnLap;
         private string _pitWindowOpenLap;
@@ -457,7 +458,7 @@ namespace BrineRa.Data
             set => _energyErsBatteryLeftEnd = value;
         }
 
-        [DisplayCommand("Estimated fuel to start race", "Combustible estimado para comenzar la carrera", true)]
+        [DisplayCommand("Combustible estimado para comenzar la carrera", "Estimated fuel to start race", true)]
         public string EstimatedFuelToStartRace
         {
             get => _estimatedFuelToStartRace;
@@ -548,9 +549,12 @@ namespace BrineRa.Data
                 {
                     lock (_lock)
                     {
-                        var newIrPublicData = new iRacingPublicData();
-                        var oldInstance = System.Threading.Interlocked.Exchange(ref _instance, newIrPublicData);
-                        _instance.Reset();
+                        if (_instance == null)
+                        {
+                            var newIrPublicData = new iRacingPublicData();
+                            var oldInstance = System.Threading.Interlocked.Exchange(ref _instance, newIrPublicData);
+                            _instance.Reset();
+                        }
                     }
                 }
 
@@ -699,6 +703,12 @@ namespace BrineRa.Data
 
         private void UpdateFahrenheitCelsius()
         {
+            if (_lastTempLabel != TempLabel)
+            {
+                _lastTempLabel = TempLabel;
+                _lastTrackSurfaceTemp = _lastWeatherTemp = _lastTrackAirTemp = _lastTrackTemp = _lastTrackTempCrew = float.NaN;
+            }
+
             if (_lastTrackSurfaceTemp != EvbenorSessionInfo.Instance.TrackSurfaceTemp)
             {
                 _lastTrackSurfaceTemp = EvbenorSessionInfo.Instance.TrackSurfaceTemp;

@@ -76,7 +76,7 @@ namespace BrineRa.Simulator
                 }
                 int session = yamlSessionInfo.IndexOf("CameraInfo:");
                 int driver = yamlSessionInfo.IndexOf("DriverInfo:");
-                if (session > 0 && driver > 0)
+                if (session > 0 && driver > session)
                 {                    
                     yamlSessionInfo = yamlSessionInfo.Remove(session, driver - session);
                 }
@@ -90,7 +90,10 @@ namespace BrineRa.Simulator
             }
             catch (Exception)
             {
-                return null;
+                //not read: keep the last session info and read this version again on the next update
+                isSessionUpdated = false;
+                _lastSessionInfoVersion = -1;
+                return _yamlSession;
             }
         }
         static void ParseSessionData(YamlMappingNode session, EvbenorSessionResult result)
@@ -168,6 +171,7 @@ namespace BrineRa.Simulator
         }
         static void ParseTelemetryData(iRacingSdkWrapper.TelemetryInfo telemetryInfo, YamlMappingNode session, EvbenorSessionResult result)
         {
+            result.LeaderChanged = false;
             if (session != null)
             {
                 var positions = YamlNodeExtensions.GetSequenceNode(session, "ResultsPositions").Children.OfType<YamlMappingNode>();
@@ -198,7 +202,6 @@ namespace BrineRa.Simulator
         }
         private static void ParseDriverTelemetryData(DriverResult driver, iRacingSdkWrapper.TelemetryInfo telemetry, YamlMappingNode session, EvbenorSessionResult result)
         {
-            result.LeaderChanged = false;
             {
                 bool wasOnPitRoad = driver.isOnPitRoad;
                 bool wasOnCar = driver.IsOnCar;
@@ -209,7 +212,7 @@ namespace BrineRa.Simulator
                 driver.IsOnCar = !telemetry.IsReplayPlaying.Value;
                 //Track Stall, in pit ready to go, waiting on stall
                 driver.isPitStallOut = previousSurface == TrackSurfaces.InPitStall && driver.TrackSurfaces != TrackSurfaces.InPitStall && driver.isOnPitRoad;
-                driver.isPitStallOut = previousSurface == TrackSurfaces.InPitStall && driver.TrackSurfaces == TrackSurfaces.AproachingPits && speed > 0.5f;
+                driver.isPitStallOut |= previousSurface == TrackSurfaces.InPitStall && driver.TrackSurfaces == TrackSurfaces.AproachingPits && speed > 0.5f;
                 //Pitting Out
                 driver.isPittingOut = driver.TrackSurfaces == TrackSurfaces.AproachingPits && wasOnPitRoad && !driver.isOnPitRoad && speed > 0.5f;
                 //Pitting In
@@ -327,7 +330,7 @@ namespace BrineRa.Simulator
                         Number = newLap,
                         BeginTime = telemetry.SessionTime.Value,
                         Position = driver.Position,
-                        ClassPosition = driver.ClassPosition + 1,
+                        ClassPosition = driver.ClassPosition,
                         WasOnPitRoad = driver.IsInPits,
                         WasUnderCaution = wasCautinFlagThrown || wasYellowFlagThrown,
                         BeginLapDistPct = telemetry.CarIdxLapDistPct.Value[driverIdx]
