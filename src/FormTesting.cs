@@ -92,7 +92,7 @@ namespace BrineRa
 
                 lastLapEstimate = selectedDriverEstimation.EstimatedLapsTotal;
 
-                listBoxProjections.Items.Add((EvbenorSessionInfo.Instance.CurrentSession.User.CurrentLap) +" : " + selectedDriverEstimation.ToString());
+                listBoxProjections.Items.Add((EvbenorSessionInfo.Instance.CurrentSession.User?.CurrentLap) +" : " + selectedDriverEstimation.ToString());
             }
         }
         public void GetLogForCalculationLaps(List<LapContainer> laps, ListBox listBox)
@@ -100,6 +100,7 @@ namespace BrineRa
             lock (this)
             {
                 listBox.Items.Clear();
+                if (laps == null) return;
 
                 foreach (LapContainer lap in laps)
                 {
@@ -226,35 +227,35 @@ namespace BrineRa
                     break;
 
                 case StringManager.USER:
-                    GetLogFor(EvbenorSessionInfo.Instance.CurrentSession.User, listBox);
+                    GetLogFor(EvbenorSessionInfo.Instance.CurrentSession?.User, listBox);
                     break;
 
                 case StringManager.USERLAPS:
-                    GetLogForDriverLaps(EvbenorSessionInfo.Instance.CurrentSession.User, listBox);
+                    GetLogForDriverLaps(EvbenorSessionInfo.Instance.CurrentSession?.User, listBox);
                     break;
 
                 case StringManager.USERCURRENT:
-                    GetLogForDriverCurrentLap(EvbenorSessionInfo.Instance.CurrentSession.User, listBox);
+                    GetLogForDriverCurrentLap(EvbenorSessionInfo.Instance.CurrentSession?.User, listBox);
                     break;
 
                 case StringManager.USERCALCULATION:
-                    GetLogForCalculationLaps(EvbenorSessionInfo.Instance.CurrentSession.UserCalculationLaps, listBox);
+                    GetLogForCalculationLaps(EvbenorSessionInfo.Instance.CurrentSession?.UserCalculationLaps, listBox);
                     break;
 
                 case StringManager.LEADER:
-                    GetLogFor(EvbenorSessionInfo.Instance.CurrentSession.Leader, listBox);
+                    GetLogFor(EvbenorSessionInfo.Instance.CurrentSession?.Leader, listBox);
                     break;
 
                 case StringManager.LEADERLAPS:
-                    GetLogForDriverLaps(EvbenorSessionInfo.Instance.CurrentSession.Leader, listBox);
+                    GetLogForDriverLaps(EvbenorSessionInfo.Instance.CurrentSession?.Leader, listBox);
                     break;
 
                 case StringManager.LEADERCURRENT:
-                    GetLogForDriverCurrentLap(EvbenorSessionInfo.Instance.CurrentSession.Leader, listBox);
+                    GetLogForDriverCurrentLap(EvbenorSessionInfo.Instance.CurrentSession?.Leader, listBox);
                     break;
 
                 case StringManager.LEADERCALCULATION:
-                    GetLogForCalculationLaps(EvbenorSessionInfo.Instance.CurrentSession.LeaderCalculationLaps, listBox);
+                    GetLogForCalculationLaps(EvbenorSessionInfo.Instance.CurrentSession?.LeaderCalculationLaps, listBox);
                     break;
 
                 case StringManager.SELECTEDDRIVER:

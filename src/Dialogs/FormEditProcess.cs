@@ -12,6 +12,8 @@ namespace BrineRa
 	{
 		public CommandData CommandData { get; set; }
 
+		private CommandData _device;
+
 		public FormEditProcess()
 		{
 			InitializeComponent();
@@ -69,6 +71,7 @@ namespace BrineRa
 				cbAction.SelectedIndex = 0;
 			}
 			labelDeviceCompose.Text = CommandData.GetDeviceInfo();
+			_device = new CommandData { DeviceGuid = CommandData.DeviceGuid, DeviceName = CommandData.DeviceName, DeviceIsKeyboard = CommandData.DeviceIsKeyboard, DeviceButton = CommandData.DeviceButton };
 		}
 
 		private void btOk_Click(object sender, EventArgs e)
@@ -80,17 +83,28 @@ namespace BrineRa
 			CommandData.Action = cbAction.SelectedItem as string;
 			CommandData.Command = txtCommand.Text;
 			CommandData.Message = txtMessage.Text;
+			if (CommandData.DeviceButton != -1)
+				CommandHelper.AddDeviceAssigned(CommandData.DeviceGuid.ToString() + "_" + CommandData.DeviceButton, CommandData.Command);
 			DialogResult = DialogResult.OK;
 		}
 
 		private void btCancel_Click(object sender, EventArgs e)
 		{
+			// Cancel: the device button as it was.
+			CommandData.DeviceGuid = _device.DeviceGuid;
+			CommandData.DeviceName = _device.DeviceName;
+			CommandData.DeviceIsKeyboard = _device.DeviceIsKeyboard;
+			CommandData.DeviceButton = _device.DeviceButton;
 			Close();
 		}
 
 		private void btFile_Click(object sender, EventArgs e)
 		{
-			txtMessage.Text = ExecFileDialog();
+			string fileName = ExecFileDialog();
+			if (!string.IsNullOrEmpty(fileName))
+			{
+				txtMessage.Text = fileName;
+			}
 		}
 
 		private void btButtonSelection_Click(object sender, EventArgs e)
@@ -106,8 +120,6 @@ namespace BrineRa
 					CommandData.DeviceIsKeyboard = formCapture.JoystickInfo.DeviceType == SharpDX.DirectInput.DeviceType.Keyboard;
 					CommandData.DeviceButton = formCapture.Button;
 					labelDeviceCompose.Text = CommandData.GetDeviceInfo();
-					Guid current = CommandData.DeviceGuid;
-					CommandHelper.AddDeviceAssigned(current.ToString() + "_" + CommandData.DeviceButton, CommandData.Command);
 				}
 			}
 		}

@@ -171,6 +171,7 @@ namespace BrineRa
 			resources.ApplyResources(this.buttonCancel, "buttonCancel");
 			this.buttonCancel.Name = "buttonCancel";
 			this.buttonCancel.UseVisualStyleBackColor = true;
+			this.buttonCancel.Click += new System.EventHandler(this.btCancel_Click);
 			// 
 			// textBoxConfirmation
 			// 

@@ -15,6 +15,8 @@ namespace BrineRa
 
 		public string PitBoxCommandStr { get; set; }
 
+		private CommandData _device;
+
 		#endregion
 
 		#region Initialize
@@ -36,6 +38,7 @@ namespace BrineRa
 		private void LoadStrategy()
 		{
 			textBoxCommand.Text = CommandData.Command;
+			labelDeviceCompose.Text = CommandData.GetDeviceInfo();
 			PitBoxCommand strategy = PitBoxCommand.FromString(CommandData.Message);
 			if (null == strategy)
 				return;
@@ -56,7 +59,6 @@ namespace BrineRa
 			chkPittingInMessage.Checked = strategy.PittingInMessage;
 			PitBoxCommandStr = string.Empty;
 			SetStrategyView();
-			labelDeviceCompose.Text = CommandData.GetDeviceInfo();
 		}
 
 		private void SaveStrategy()
@@ -85,11 +87,23 @@ namespace BrineRa
 		private void btOk_Click(object sender, EventArgs e)
 		{
 			SaveStrategy();
+			if (CommandData.DeviceButton != -1)
+				CommandHelper.AddDeviceAssigned(CommandData.DeviceGuid.ToString() + "_" + CommandData.DeviceButton, CommandData.Command);
+		}
+
+		private void btCancel_Click(object sender, EventArgs e)
+		{
+			// Cancel: the device button as it was.
+			CommandData.DeviceGuid = _device.DeviceGuid;
+			CommandData.DeviceName = _device.DeviceName;
+			CommandData.DeviceIsKeyboard = _device.DeviceIsKeyboard;
+			CommandData.DeviceButton = _device.DeviceButton;
 		}
 
 		private void FormPitboxStrategy_Load(object sender, EventArgs e)
 		{
 			LoadStrategy();
+			_device = new CommandData { DeviceGuid = CommandData.DeviceGuid, DeviceName = CommandData.DeviceName, DeviceIsKeyboard = CommandData.DeviceIsKeyboard, DeviceButton = CommandData.DeviceButton };
 		}
 
 		private void checkBoxClearAll_Click(object sender, EventArgs e)
@@ -125,8 +139,6 @@ namespace BrineRa
 					CommandData.DeviceIsKeyboard = formCapture.JoystickInfo.DeviceType == SharpDX.DirectInput.DeviceType.Keyboard;
 					CommandData.DeviceButton = formCapture.Button;
 					labelDeviceCompose.Text = CommandData.GetDeviceInfo();
-					Guid current = CommandData.DeviceGuid;
-					CommandHelper.AddDeviceAssigned(current.ToString() + "_" + CommandData.DeviceButton, CommandData.Command);
 				}
 			}
 		}

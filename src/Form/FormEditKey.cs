@@ -15,6 +15,7 @@ namespace BrineRa
         private bool _capturing;
 
         private CommandData _commandData;
+        private CommandData _device;
 
         private IContainer components;
 
@@ -95,6 +96,9 @@ namespace BrineRa
             this.CommandData.Action = tbActions.Text;
             this.CommandData.Message = cbShowMessage.Checked ? Resources.Yes : string.Empty;
 
+            if (CommandData.DeviceButton != -1)
+                CommandHelper.AddDeviceAssigned(CommandData.DeviceGuid + @"_" + CommandData.DeviceButton, CommandData.Command);
+
             this.DialogResult = DialogResult.OK;
         }
 
@@ -106,10 +110,16 @@ namespace BrineRa
             this.cbShowMessage.Checked = Resources.Yes.Equals(this.CommandData.Message, StringComparison.InvariantCulture);
 
             tbJoystickInfo.Text = CommandData.GetDeviceInfo();
+            _device = new CommandData { DeviceGuid = CommandData.DeviceGuid, DeviceName = CommandData.DeviceName, DeviceIsKeyboard = CommandData.DeviceIsKeyboard, DeviceButton = CommandData.DeviceButton };
         }
 
         private void Cancel_Click(object sender, EventArgs e)
         {
+            // Cancel: the device button as it was.
+            CommandData.DeviceGuid = _device.DeviceGuid;
+            CommandData.DeviceName = _device.DeviceName;
+            CommandData.DeviceIsKeyboard = _device.DeviceIsKeyboard;
+            CommandData.DeviceButton = _device.DeviceButton;
             this.Close();
         }
 
@@ -126,12 +136,12 @@ namespace BrineRa
 
                 if (e.Shift)
                 {
-                    modifiers = KeyHelper.FromKey(Keys.ShiftKey);
+                    modifiers += (string.IsNullOrEmpty(modifiers) ? string.Empty : @"+") + KeyHelper.FromKey(Keys.ShiftKey);
                 }
 
                 if (e.Control)
                 {
-                    modifiers = KeyHelper.FromKey(Keys.ControlKey);
+                    modifiers += (string.IsNullOrEmpty(modifiers) ? string.Empty : @"+") + KeyHelper.FromKey(Keys.ControlKey);
                 }
 
                 switch (e.KeyCode)
@@ -209,8 +219,6 @@ namespace BrineRa
                     this.CommandData.DeviceButton = formFuelCalculator.Button;
 
                     tbJoystickInfo.Text = CommandData.GetDeviceInfo();
-
-                    CommandHelper.AddDeviceAssigned(CommandData.DeviceGuid + @"_" + CommandData.DeviceButton, CommandData.Command);
                 }
             }
         }

@@ -17,6 +17,7 @@ namespace BrineRa
         #region Fields
 
         private CommandData _commandData;
+        private CommandData _device;
         
         private IContainer components;
         
@@ -82,6 +83,7 @@ namespace BrineRa
             }
 
             tbJoystickInfo.Text = CommandData.GetDeviceInfo();
+            _device = new CommandData { DeviceGuid = CommandData.DeviceGuid, DeviceName = CommandData.DeviceName, DeviceIsKeyboard = CommandData.DeviceIsKeyboard, DeviceButton = CommandData.DeviceButton };
         }
 
         public FuelCalcDataValue[] GetFuelCalcDataValues()
@@ -131,11 +133,19 @@ namespace BrineRa
                 CommandData.Message = tbMessage.Text;
             }
 
+            if (CommandData.DeviceButton != -1)
+                CommandHelper.AddDeviceAssigned(CommandData.DeviceGuid + @"_" + CommandData.DeviceButton, CommandData.Command);
+
             this.DialogResult = DialogResult.OK;
         }
 
         private void button1_Click(object sender, EventArgs e)
         {
+            // Cancel: the device button as it was.
+            CommandData.DeviceGuid = _device.DeviceGuid;
+            CommandData.DeviceName = _device.DeviceName;
+            CommandData.DeviceIsKeyboard = _device.DeviceIsKeyboard;
+            CommandData.DeviceButton = _device.DeviceButton;
             this.Close();
         }
 
@@ -165,8 +175,6 @@ namespace BrineRa
                     this.CommandData.DeviceButton = formFuelCalculator.Button;
                     
                     tbJoystickInfo.Text = CommandData.GetDeviceInfo();
-
-                    CommandHelper.AddDeviceAssigned(CommandData.DeviceGuid + @"_" + CommandData.DeviceButton, CommandData.Command);
                 }
             }
         }

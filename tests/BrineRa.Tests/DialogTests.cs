@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -15,14 +16,17 @@ namespace BrineRa.Tests
     public class DialogTests
     {
         /// <summary>Job 10: the editor adds a command only under a new name (whatever its case) and refuses an empty one,
-        /// keeping the dialog open; a refused rename leaves the command as it was; a key command gets the keys pressed.</summary>
+        /// keeping the dialog open (a pit box command's too); a refused rename leaves the command as it was; a key command
+        /// gets the keys pressed, with all their modifiers.</summary>
         [Theory]
         [InlineData("button_add", null, "gap", 0)]
         [InlineData("button_add", null, "TIME", 1)]
         [InlineData("button_add", null, "", 1)]
         [InlineData("button_edit", "average", "finish", 1)]
         [InlineData("button_addkey", null, "black box", 0)]
-        public void EditorKeepsCommandNamesFilledAndUnique(string button, string selected, string name, int refusals)
+        [InlineData("button_addkey", null, "pit limiter", 0, Keys.Control | Keys.Alt | Keys.F3, "Alt+Ctrl+F3")]
+        [InlineData("button_edit", "only repair", "", 1)]
+        public void EditorKeepsCommandNamesFilledAndUnique(string button, string selected, string name, int refusals, Keys keys = Keys.Control | Keys.F3, string keysShown = "Ctrl+F3")
         {
             using (var editor = new FormEditor())
             {
@@ -34,19 +38,60 @@ namespace BrineRa.Tests
 
                 int boxes = Drive<Form>(() => Find<Button>(editor, button).PerformClick(), (dialog, shown) =>
                 {
-                    if (!(dialog is FormEditMessage || dialog is FormEditKey)) return;
+                    if (!(dialog is FormEditMessage || dialog is FormEditKey || dialog is FormEditPitBox)) return;
                     if (shown > 0) { stayedOpen = true; Find<Button>(dialog, "btnCancel").PerformClick(); return; }
-                    Find<TextBox>(dialog, "tbBinding").Text = name;
+                    Find<TextBox>(dialog, dialog is FormEditPitBox ? "txtCommand" : "tbBinding").Text = name;
                     if (dialog is FormEditKey)
-                        typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Find<TextBox>(dialog, "tbActions"), new object[] { new KeyEventArgs(Keys.Control | Keys.F3) });
-                    Find<Button>(dialog, "btnSave").PerformClick();
+                        typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(Find<TextBox>(dialog, "tbActions"), new object[] { new KeyEventArgs(keys) });
+                    Find<Button>(dialog, dialog is FormEditPitBox ? "btnOK" : "btnSave").PerformClick();
                 });
 
                 Assert.Equal(refusals, boxes);
                 Assert.Equal(name == "", stayedOpen);
                 Assert.Equal(refusals == 0 ? before.Concat(new[] { name }).OrderBy(n => n) : before, Names(list));
                 if (button == "button_addkey")
-                    Assert.Equal("Ctrl+F3", list.Items.Cast<ListViewItem>().Single(i => i.Text == name).SubItems[3].Text);
+                    Assert.Equal(keysShown, list.Items.Cast<ListViewItem>().Single(i => i.Text == name).SubItems[3].Text);
+            }
+        }
+
+        /// <summary>Job 10: a device button bound to a new message is refused, by that message's name, for the next one.</summary>
+        [Fact]
+        public void ButtonOfANewMessageIsRefusedForTheNext()
+        {
+            string state = Path.Combine(TestEnvironment.Folder, "editor-directinput.txt"), was = Environment.GetEnvironmentVariable("DIRECTINPUT_STATE");
+            Environment.SetEnvironmentVariable("DIRECTINPUT_STATE", state);
+            Action<string> hold = pressed => // the file replaced whole: the stand-in reads it at any time
+            {
+                File.WriteAllText(state + ".new", "driving 0f5c8a10-1d5e-11ee-8001-444553540000 Stand-in Wheel | " + pressed + "\n");
+                if (File.Exists(state)) File.Replace(state + ".new", state, null);
+                else File.Move(state + ".new", state);
+            };
+            try
+            {
+                using (var editor = new FormEditor())
+                {
+                    editor.Show();
+                    foreach (var name in new[] { "gap", "lap" })
+                    {
+                        hold("");
+                        int boxes = Drive<FormEditMessage>(() => Find<Button>(editor, "button_add").PerformClick(), (dialog, shown) =>
+                        {
+                            if (shown > 0) return;
+                            Find<TextBox>(dialog, "tbBinding").Text = name;
+                            new System.Threading.Thread(() => { System.Threading.Thread.Sleep(2000); hold("9"); }).Start(); // once the capture has noted what is held
+                            Find<Button>(dialog, "btDevice").PerformClick();
+                            Find<Button>(dialog, "btnSave").PerformClick();
+                        });
+
+                        var row = Find<ListView>(editor, "lv_commands").Items.Cast<ListViewItem>().Single(i => i.Text == name);
+                        Assert.Equal(name == "gap" ? 0 : 1, boxes);
+                        Assert.Equal(name == "gap" ? "Stand-in Wheel: Button 9" : "", row.SubItems[1].Text);
+                    }
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DIRECTINPUT_STATE", was);
             }
         }
 

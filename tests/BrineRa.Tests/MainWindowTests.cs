@@ -105,15 +105,62 @@ namespace BrineRa.Tests
             Assert.False(KeyRegistryHelper.IsTaskEnabled());
         }
 
+        /// <summary>Job 13 through FormConfig: a device already saved, picked with "replace" unticked, is shown with its saved button.</summary>
+        [Fact]
+        public void ConfigurationShowsThePickedSavedDevice()
+        {
+            const string Wheel = "0f5c8a10-1d5e-11ee-8001-444553540000";
+            string state = Path.Combine(TestEnvironment.Folder, "config-directinput.txt"), was = Environment.GetEnvironmentVariable("DIRECTINPUT_STATE");
+            Action<string> hold = pressed => // the file replaced whole: the stand-in reads it at any time
+            {
+                File.WriteAllText(state + ".new", "keyboard 6f1d2b61-d5a0-11cf-bfc7-444553540000 Keyboard |\ndriving " + Wheel + " Stand-in Wheel | " + pressed + "\n");
+                if (File.Exists(state)) File.Replace(state + ".new", state, null);
+                else File.Move(state + ".new", state);
+            };
+            hold("");
+            Environment.SetEnvironmentVariable("DIRECTINPUT_STATE", state);
+            foreach (var device in LiteDbManager.GetDevices()) LiteDbManager.DeleteDevice(device.Id);
+            LiteDbManager.AddDevice("6f1d2b61-d5a0-11cf-bfc7-444553540000", "Keyboard", (int)SharpDX.DirectInput.Key.F1, true);
+            LiteDbManager.AddDevice(Wheel, "Stand-in Wheel", 3, false);
+            try
+            {
+                using (var config = new FormConfig())
+                {
+                    config.Show();
+                    Assert.Equal("Keyboard: Key F1", Field<Label>(config, "labelDevice").Text);
+                    var select = config.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Single(b => b.Text == "Select device...");
+                    DialogTests.Drive<FormSelectDevice>(select.PerformClick, (dialog, shown) =>
+                    {
+                        var devices = DialogTests.Find<ListBox>(dialog, "listBox1");
+                        devices.SelectedItem = devices.Items.Cast<JoystickInfo>().Single(d => d.Guid == new Guid(Wheel));
+                        DialogTests.Find<CheckBox>(dialog, "checkBox1").Checked = false;
+                        new System.Threading.Thread(() => { System.Threading.Thread.Sleep(2000); hold("5"); }).Start(); // once the capture has noted what is held
+                        DialogTests.Find<Button>(dialog, "buttonOK").PerformClick();
+                    });
+
+                    Assert.Equal("Stand-in Wheel: Button 3", Field<Label>(config, "labelDevice").Text);
+                    config.Close();
+                }
+            }
+            finally
+            {
+                foreach (var device in LiteDbManager.GetDevices()) LiteDbManager.DeleteDevice(device.Id);
+                Environment.SetEnvironmentVariable("DIRECTINPUT_STATE", was);
+            }
+        }
+
         /// <summary>Job 16: in a session of user 207726 the main window shows the log button; it opens the testing window,
-        /// whose logs fill from the sim.</summary>
+        /// whose logs fill from the sim, and whose user log stays empty while the sim's next event (its pit box not known yet)
+        /// has no session.</summary>
         [Fact]
         public void LogButtonOfItsUserOpensTheTestingWindowWithItsLogs()
         {
             string folder = Path.Combine(TestEnvironment.Folder, "tester");
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, "session-lap1.yaml"), File.ReadAllText(Sim.Sample("session-lap1.yaml")).Replace("412345", "207726"));
-            File.Copy(TestEnvironment.DataFile(Path.Combine("Commands", "parked.replay")), Path.Combine(folder, "parked.replay"), true);
+            File.WriteAllText(Path.Combine(folder, "next-event.yaml"), File.ReadAllText(Path.Combine(folder, "session-lap1.yaml")).Replace("SessionID: 245871233", "SessionID: 245871234").Replace("DriverPitTrkPct: 0.960000", "DriverPitTrkPct: 0.000000"));
+            File.WriteAllText(Path.Combine(folder, "parked.replay"), File.ReadAllText(TestEnvironment.DataFile(Path.Combine("Commands", "parked.replay")))
+                .Replace("repeat 1200", "repeat 150 SessionTime+=0.1 SessionTimeRemain+=-0.1\nyaml=next-event.yaml\nrepeat 1050"));
             Environment.SetEnvironmentVariable("IRACING_REPLAY", Path.Combine(folder, "parked.replay"));
             DataUpdater.ForceUpdate(); // session info and recognizer anew, as in a new process
             VoiceRecognitionManager.SelectedInputAudioDeviceId = null;
@@ -129,7 +176,11 @@ namespace BrineRa.Tests
                     {
                         var runtime = (ListBox)testing.Controls.Find("listBoxSessionInfo", true)[0];
                         Assert.True(WaitFor(() => { Application.DoEvents(); return runtime.Items.Count > 0; }, 5000));
+                        Assert.True(WaitFor(() => EvbenorSessionInfo.Instance.CurrentSession == null, 30000));
+                        ((ComboBox)testing.Controls.Find("comboBoxSettings", true)[0]).SelectedItem = StringManager.USER;
+                        var failure = Record.Exception(() => Call(testing, "TimerEstimations_Tick", null, EventArgs.Empty)); // the log's next second
                         testing.Close();
+                        Assert.Null(failure);
                     }
 
                     main.Close();

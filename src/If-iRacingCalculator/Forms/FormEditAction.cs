@@ -16,6 +16,7 @@ namespace BrineRa
         private TextBox txtAction;
         private TextBox txtMessage;
         private TextBox txtDevice;
+        private CommandData _device;
 
         public FormEditAction()
         {
@@ -30,6 +31,7 @@ namespace BrineRa
             this.txtAction.Text = this.CommandData.Action;
             this.txtMessage.Text = this.CommandData.Message;
             this.txtDevice.Text = this.CommandData.GetDeviceInfo();
+            this._device = new CommandData { DeviceGuid = this.CommandData.DeviceGuid, DeviceName = this.CommandData.DeviceName, DeviceIsKeyboard = this.CommandData.DeviceIsKeyboard, DeviceButton = this.CommandData.DeviceButton };
         }
 
         private void btnOk_Click(object sender, EventArgs e)
@@ -42,7 +44,20 @@ namespace BrineRa
 
             this.CommandData.Command = this.txtCommand.Text;
             this.CommandData.Message = this.txtMessage.Text;
+            if (this.CommandData.DeviceButton != -1)
+                CommandHelper.AddDeviceAssigned(this.CommandData.DeviceGuid + "_" + this.CommandData.DeviceButton, this.CommandData.Command);
             this.DialogResult = DialogResult.OK;
+        }
+
+        private void FormEditAction_FormClosed(object sender, FormClosedEventArgs e)
+        {
+            if (this.DialogResult == DialogResult.OK) return;
+
+            // Cancel: the device button as it was.
+            this.CommandData.DeviceGuid = this._device.DeviceGuid;
+            this.CommandData.DeviceName = this._device.DeviceName;
+            this.CommandData.DeviceIsKeyboard = this._device.DeviceIsKeyboard;
+            this.CommandData.DeviceButton = this._device.DeviceButton;
         }
 
         private void btnDevice_Click(object sender, EventArgs e)
@@ -58,8 +73,6 @@ namespace BrineRa
                 this.CommandData.DeviceIsKeyboard = capture.JoystickInfo.DeviceType == SharpDX.DirectInput.DeviceType.Keyboard;
                 this.CommandData.DeviceButton = capture.Button;
                 this.txtDevice.Text = this.CommandData.GetDeviceInfo();
-
-                CommandHelper.AddDeviceAssigned(this.CommandData.DeviceGuid + "_" + this.CommandData.DeviceButton, this.CommandData.Command);
             }
         }
 
@@ -93,6 +106,7 @@ namespace BrineRa
             this.StartPosition = FormStartPosition.CenterParent;
             this.Text = "Edit action";
             this.Load += new EventHandler(this.FormEditAction_Load);
+            this.FormClosed += new FormClosedEventHandler(this.FormEditAction_FormClosed);
             this.ResumeLayout(false);
         }
 

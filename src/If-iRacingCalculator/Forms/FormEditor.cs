@@ -100,7 +100,7 @@ namespace BrineRa
                         indexInsert = i;
                 }
 
-                if (indexInsert > 0)
+                if (indexInsert >= 0)
                 {
                     if (indexInsert < lv_commands.Items.Count)
                         indexInsert += 1;

@@ -16,6 +16,7 @@ namespace BrineRa
     public class FormEditPitBox : Form
 	{
         private CommandData cdata;
+        private CommandData device;
         private IContainer components;
         private Label label1;
         private TextBox txtAction;
@@ -68,6 +69,7 @@ namespace BrineRa
             txtCommand.Text = CommandData.Command;
             txtMessage.Text = CommandData.Message;
             txtDevice.Text = CommandData.GetDeviceInfo();
+            device = new CommandData { DeviceGuid = CommandData.DeviceGuid, DeviceName = CommandData.DeviceName, DeviceIsKeyboard = CommandData.DeviceIsKeyboard, DeviceButton = CommandData.DeviceButton };
         }
 
         public FuelCalcDataValue[] GetFuelCalcDataValues()
@@ -118,8 +120,11 @@ namespace BrineRa
             {
                 this.CommandData.Message = txtMessage.Text;
                 this.CommandData.Command = txtCommand.Text;
+                if (this.CommandData.DeviceButton != -1)
+                    CommandHelper.AddDeviceAssigned(this.CommandData.DeviceGuid.ToString() + "_" + this.CommandData.DeviceButton, CommandData.Command);
             }
 
+            this.DialogResult = DialogResult.OK;
             base.Close();
         }
 
@@ -128,6 +133,11 @@ namespace BrineRa
         /// </summary>
         private void btnCBtn_Click(object sender, EventArgs e)
         {
+            // Cancel: the device button as it was.
+            this.CommandData.DeviceGuid = this.device.DeviceGuid;
+            this.CommandData.DeviceName = this.device.DeviceName;
+            this.CommandData.DeviceIsKeyboard = this.device.DeviceIsKeyboard;
+            this.CommandData.DeviceButton = this.device.DeviceButton;
             base.Close();
         }
 
@@ -158,8 +168,6 @@ namespace BrineRa
                 this.CommandData.DeviceButton = fc.Button;
 
                 this.txtDevice.Text = this.CommandData.GetDeviceInfo();
-
-                CommandHelper.AddDeviceAssigned(this.CommandData.DeviceGuid.ToString() + "_" + this.CommandData.DeviceButton, CommandData.Command);
             }
         }
 
@@ -221,7 +229,6 @@ namespace BrineRa
             // 
             // btnOK
             // 
-            this.btnOK.DialogResult = DialogResult.OK;
             resources.ApplyResources(this.btnOK, "btnOK");
             this.btnOK.Name = "btnOK";
             this.btnOK.UseVisualStyleBackColor = true;

@@ -169,6 +169,12 @@ namespace BrineRa
                     this.SetDevice(f.DeviceName, f.DeviceFriedlyName, f.IsKeyBoard, f.Button);
                     this.ShowDevice();
                 }
+                else
+                {
+                    var saved = LiteDbManager.GetDevices().First(x => x.Name == f.DeviceName);
+                    this.SetDevice(saved.Name, saved.FriendlyName, saved.isKeyboard, saved.Button);
+                    this.ShowDevice();
+                }
             }
         }
 

@@ -57,14 +57,21 @@ namespace BrineRa
         private void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
         {
             string source = "BrineRa";
-            if (!EventLog.SourceExists(source))
+            try
             {
-                EventLog.CreateEventSource(source, "Application");
+                if (!EventLog.SourceExists(source))
+                {
+                    EventLog.CreateEventSource(source, "Application");
+                }
+
+                string mensaje = $"Error: {e.Exception.Message}\nStactTrace: {e.Exception.StackTrace}";
+
+                EventLog.WriteEntry(source, mensaje, EventLogEntryType.Error);
             }
-
-            string mensaje = $"Error: {e.Exception.Message}\nStactTrace: {e.Exception.StackTrace}";
-
-            EventLog.WriteEntry(source, mensaje, EventLogEntryType.Error);
+            catch (System.Security.SecurityException)
+            {
+                // Not an administrator and the source not registered: no log entry, the error form still shows.
+            }
 
             using (var formError = new FormError())
             {
@@ -78,14 +85,21 @@ namespace BrineRa
         private void CurrDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
             string source = "BrineRa";
-            if (!EventLog.SourceExists(source))
+            try
             {
-                EventLog.CreateEventSource(source, "Application");
+                if (!EventLog.SourceExists(source))
+                {
+                    EventLog.CreateEventSource(source, "Application");
+                }
+
+                string mensaje = $"Error: {((Exception)e.ExceptionObject).Message}\nStactTrace: {((Exception)e.ExceptionObject).StackTrace}";
+
+                EventLog.WriteEntry(source, mensaje, EventLogEntryType.Error);
             }
-
-            string mensaje = $"Error: {((Exception)e.ExceptionObject).Message}\nStactTrace: {((Exception)e.ExceptionObject).StackTrace}";
-
-            EventLog.WriteEntry(source, mensaje, EventLogEntryType.Error);
+            catch (System.Security.SecurityException)
+            {
+                // Not an administrator and the source not registered: no log entry, the error form still shows.
+            }
 
             using (var formError = new FormError())
             {
