@@ -50,12 +50,17 @@ internal static partial class YamlNodeExtensions
 
     internal static YamlSequenceNode GetSequenceNode(this YamlMappingNode node, string key)
     {
-        return bcu<YamlSequenceNode>(node, key) ?? new YamlSequenceNode();
+        return GetNode<YamlSequenceNode>(node, key) ?? new YamlSequenceNode();
     }
 
     internal static YamlMappingNode GetMappingNode(this YamlMappingNode node, string key)
     {
-        return bcu<YamlMappingNode>(node, key) ?? new YamlMappingNode();
+        return GetNode<YamlMappingNode>(node, key) ?? new YamlMappingNode();
+    }
+
+    private static T GetNode<T>(YamlMappingNode node, string key) where T : YamlNode
+    {
+        return GetNode(node, key) as T;
     }
 
     private static YamlNode GetNode(this YamlMappingNode node, string key)
