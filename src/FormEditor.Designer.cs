@@ -30,8 +30,8 @@ namespace BrineRa
             // 
             // lv_commands
             // 
-            resources.ApplyResources(this.lv_commands, StringLookup.bok(27850));
-            this.lv_commands.Name = StringLookup.bok(27850);
+            resources.ApplyResources(this.lv_commands, StringLookup.Get(27850));
+            this.lv_commands.Name = StringLookup.Get(27850);
             this.lv_commands.UseCompatibleStateImageBehavior = false;
             this.lv_commands.DrawColumnHeader += new System.Windows.Forms.DrawListViewColumnHeaderEventHandler(lv_commands_DrawColumnHeader);
             this.lv_commands.DrawItem += new System.Windows.Forms.DrawListViewItemEventHandler(lv_commands_DrawItem);
@@ -40,77 +40,77 @@ namespace BrineRa
             // 
             // button_add
             // 
-            resources.ApplyResources(this.button_add, StringLookup.bok(27451));
-            this.button_add.Name = StringLookup.bok(27451);
+            resources.ApplyResources(this.button_add, StringLookup.Get(27451));
+            this.button_add.Name = StringLookup.Get(27451);
             this.button_add.UseVisualStyleBackColor = true;
             this.button_add.Click += new System.EventHandler(this.button_add_Click);
             // 
             // button_edit
             // 
-            resources.ApplyResources(this.button_edit, StringLookup.bok(27445));
-            this.button_edit.Name = StringLookup.bok(27445);
+            resources.ApplyResources(this.button_edit, StringLookup.Get(27445));
+            this.button_edit.Name = StringLookup.Get(27445);
             this.button_edit.UseVisualStyleBackColor = true;
             this.button_edit.Click += new System.EventHandler(this.button_edit_Click);
             // 
             // button_ok
             // 
-            resources.ApplyResources(this.button_ok, StringLookup.bok(28262));
+            resources.ApplyResources(this.button_ok, StringLookup.Get(28262));
             this.button_ok.DialogResult = System.Windows.Forms.DialogResult.OK;
-            this.button_ok.Name = StringLookup.bok(28262);
+            this.button_ok.Name = StringLookup.Get(28262);
             this.button_ok.UseVisualStyleBackColor = true;
             this.button_ok.Click += new System.EventHandler(this.button_ok_Click);
             // 
             // button_cancel
             // 
-            resources.ApplyResources(this.button_cancel, StringLookup.bok(28362));
+            resources.ApplyResources(this.button_cancel, StringLookup.Get(28362));
             this.button_cancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-            this.button_cancel.Name = StringLookup.bok(28362);
+            this.button_cancel.Name = StringLookup.Get(28362);
             this.button_cancel.UseVisualStyleBackColor = true;
             this.button_cancel.Click += new System.EventHandler(this.button_cancel_Click);
             // 
             // button_remove
             // 
-            resources.ApplyResources(this.button_remove, StringLookup.bok(27424));
-            this.button_remove.Name = StringLookup.bok(27424);
+            resources.ApplyResources(this.button_remove, StringLookup.Get(27424));
+            this.button_remove.Name = StringLookup.Get(27424);
             this.button_remove.UseVisualStyleBackColor = true;
             this.button_remove.Click += new System.EventHandler(this.ButtonRemove_Click);
             // 
             // button_addkey
             // 
-            resources.ApplyResources(this.button_addkey, StringLookup.bok(27421));
-            this.button_addkey.Name = StringLookup.bok(27421);
+            resources.ApplyResources(this.button_addkey, StringLookup.Get(27421));
+            this.button_addkey.Name = StringLookup.Get(27421);
             this.button_addkey.UseVisualStyleBackColor = true;
             this.button_addkey.Click += new System.EventHandler(this.button_addkey_Click);
             // 
             // checkbox_newlap_event
             // 
-            resources.ApplyResources(this.checkbox_newlap_event, StringLookup.bok(27402));
-            this.checkbox_newlap_event.Name = StringLookup.bok(27402);
+            resources.ApplyResources(this.checkbox_newlap_event, StringLookup.Get(27402));
+            this.checkbox_newlap_event.Name = StringLookup.Get(27402);
             this.checkbox_newlap_event.UseVisualStyleBackColor = true;
             // 
             // checkbox_laptime_event
             // 
-            resources.ApplyResources(this.checkbox_laptime_event, StringLookup.bok(27513));
-            this.checkbox_laptime_event.Name = StringLookup.bok(27513);
+            resources.ApplyResources(this.checkbox_laptime_event, StringLookup.Get(27513));
+            this.checkbox_laptime_event.Name = StringLookup.Get(27513);
             this.checkbox_laptime_event.UseVisualStyleBackColor = true;
             // 
             // button_addprocess
             // 
-            resources.ApplyResources(this.button_addprocess, StringLookup.bok(27497));
-            this.button_addprocess.Name = StringLookup.bok(27497);
+            resources.ApplyResources(this.button_addprocess, StringLookup.Get(27497));
+            this.button_addprocess.Name = StringLookup.Get(27497);
             this.button_addprocess.UseVisualStyleBackColor = true;
             this.button_addprocess.Click += new System.EventHandler(this.button_addprocess_Click);
             // 
             // button_pitboxstrategy
             // 
-            resources.ApplyResources(this.button_pitboxstrategy, StringLookup.bok(27482));
-            this.button_pitboxstrategy.Name = StringLookup.bok(27482);
+            resources.ApplyResources(this.button_pitboxstrategy, StringLookup.Get(27482));
+            this.button_pitboxstrategy.Name = StringLookup.Get(27482);
             this.button_pitboxstrategy.UseVisualStyleBackColor = true;
             this.button_pitboxstrategy.Click += new System.EventHandler(this.button_pitboxstrategy_Click);
             // 
             // FormEditor
             // 
-            resources.ApplyResources(this, StringLookup.bok(28307));
+            resources.ApplyResources(this, StringLookup.Get(28307));
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
             this.Controls.Add(this.button_pitboxstrategy);
             this.Controls.Add(this.button_addprocess);
@@ -124,7 +124,7 @@ namespace BrineRa
             this.Controls.Add(this.button_add);
             this.Controls.Add(this.lv_commands);
             this.MinimizeBox = false;
-            this.Name = StringLookup.bok(27471);
+            this.Name = StringLookup.Get(27471);
             this.ShowIcon = false;
             this.ShowInTaskbar = false;
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormEditor_FormClosing);

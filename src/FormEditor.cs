@@ -49,20 +49,20 @@ namespace BrineRa
 
             var deviceList = LiteDbManager.GetDevices();
             foreach (var device in deviceList)
-                CommandHelper.AddDeviceAssigned(device.Name + StringLookup.bok(28650) + device.Button, StringLookup.bok(28117));
+                CommandHelper.AddDeviceAssigned(device.Name + StringLookup.Get(28650) + device.Button, StringLookup.Get(28117));
 
             var keys = CommandManager.CommandDataList.Where(c => c.DeviceGuid != Guid.Empty && c.DeviceButton != -1);
             foreach (var key in keys)
-                CommandHelper.AddDeviceAssigned(key.DeviceGuid.ToString() + StringLookup.bok(28650) + key.DeviceButton, key.Command);
+                CommandHelper.AddDeviceAssigned(key.DeviceGuid.ToString() + StringLookup.Get(28650) + key.DeviceButton, key.Command);
         }
 
         private void LoadCommands()
         {
-            var col0 = lv_commands.Columns.Add(StringLookup.bok(27709));
-            var col1 = lv_commands.Columns.Add(StringLookup.bok(27701));
-            var col2 = lv_commands.Columns.Add(StringLookup.bok(27683));
-            var col3 = lv_commands.Columns.Add(StringLookup.bok(27672));
-            var col4 = lv_commands.Columns.Add(StringLookup.bok(27679));
+            var col0 = lv_commands.Columns.Add(StringLookup.Get(27709));
+            var col1 = lv_commands.Columns.Add(StringLookup.Get(27701));
+            var col2 = lv_commands.Columns.Add(StringLookup.Get(27683));
+            var col3 = lv_commands.Columns.Add(StringLookup.Get(27672));
+            var col4 = lv_commands.Columns.Add(StringLookup.Get(27679));
             lv_commands.View = View.Details;
             lv_commands.MultiSelect = false;
             lv_commands.FullRowSelect = true;
@@ -148,7 +148,7 @@ namespace BrineRa
             switch (listViewSelect)
             {
                 case null:
-                    MessageBox.Show(StringLookup.bok(27671));
+                    MessageBox.Show(StringLookup.Get(27671));
                     break;
                 case var x when x.SubItems[2].Text == CommandTypeEnum.Message.ToString():
                     EditMessage(listViewSelect);
@@ -243,7 +243,7 @@ namespace BrineRa
 
         private void EditPitBox(ListViewItem selected)
         {
-            if (selected.SubItems[3].Text == StringLookup.bok(27761))
+            if (selected.SubItems[3].Text == StringLookup.Get(27761))
             {
                 using (var f = new FormPitboxStrategy())
                 {
@@ -395,20 +395,20 @@ namespace BrineRa
             switch (selected)
             {
                 case null:
-                    MessageBox.Show(StringLookup.bok(27789));
+                    MessageBox.Show(StringLookup.Get(27789));
                     break;
                 case var x when x.SubItems[2].Text == CommandTypeEnum.Message.ToString()
                                 || x.SubItems[2].Text == CommandTypeEnum.Key.ToString()
-                                || x.SubItems[2].Text == CommandTypeEnum.PitBox.ToString() && x.SubItems[3].Text == StringLookup.bok(27761)
+                                || x.SubItems[2].Text == CommandTypeEnum.PitBox.ToString() && x.SubItems[3].Text == StringLookup.Get(27761)
                                 || x.SubItems[2].Text == CommandTypeEnum.Process.ToString():
-                    if (MessageBox.Show(StringLookup.bok(27745) + Environment.NewLine + Environment.NewLine + ((CommandData)selected.Tag).ToString(), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                    if (MessageBox.Show(StringLookup.Get(27745) + Environment.NewLine + Environment.NewLine + ((CommandData)selected.Tag).ToString(), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
                         lv_commands.Items.Remove(selected);
                         SetColumnWidthAlt();
                     }
                     break;
                 default:
-                    MessageBox.Show(StringLookup.bok(27733));
+                    MessageBox.Show(StringLookup.Get(27733));
                     break;
             }
         }
@@ -431,7 +431,7 @@ namespace BrineRa
                 {
                     if (lv_commands.Items[i].Text.Equals(command, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        MessageBox.Show(StringLookup.bok(27881) + command + StringLookup.bok(27848));
+                        MessageBox.Show(StringLookup.Get(27881) + command + StringLookup.Get(27848));
                         return false;
                     }
                 }

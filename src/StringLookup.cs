@@ -66,7 +66,7 @@ internal static class StringLookup
         { 28650, "_" },
     };
 
-    internal static string bok(int id)
+    internal static string Get(int id)
     {
         return Strings[id];
     }

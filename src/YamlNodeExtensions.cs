@@ -12,7 +12,7 @@ internal static partial class YamlNodeExtensions
             return false;
         }
 
-        return value != StringLookup.bok(28647);
+        return value != StringLookup.Get(28647);
     }
 
     internal static byte ParseByte(this YamlMappingNode node, string key)
@@ -77,7 +77,7 @@ internal static partial class YamlNodeExtensions
         }
         catch (Exception ex)
         {
-            throw new Exception(StringLookup.bok(20063) + key, ex);
+            throw new Exception(StringLookup.Get(20063) + key, ex);
         }
     }
 
@@ -89,9 +89,9 @@ internal static partial class YamlNodeExtensions
             return null;
         }
 
-        if (value.StartsWith(StringLookup.bok(29369)) || value.EndsWith(StringLookup.bok(29369)))
+        if (value.StartsWith(StringLookup.Get(29369)) || value.EndsWith(StringLookup.Get(29369)))
         {
-            value = value.Replace(StringLookup.bok(29369), string.Empty);
+            value = value.Replace(StringLookup.Get(29369), string.Empty);
         }
 
         return value;
@@ -116,7 +116,7 @@ internal static partial class YamlNodeExtensions
         }
         catch (Exception ex)
         {
-            throw new Exception(StringLookup.bok(20063) + key, ex);
+            throw new Exception(StringLookup.Get(20063) + key, ex);
         }
     }
 }

@@ -67,44 +67,44 @@ namespace BrineRa.Helpers
         public static void ProcessCommandAction(CommandData commandData)
         {
             string action = commandData.Action;
-            if (action == StringLookup.bok(20044))
+            if (action == StringLookup.Get(20044))
             {
                 FuelCalcManager.AutomaticFuel = true;
                 FuelCalcManager.ClearPitBoxStrategy();
                 ProcessCommandMessage(commandData);
             }
-            else if (action == StringLookup.bok(20155))
+            else if (action == StringLookup.Get(20155))
             {
                 FuelCalcManager.AutomaticFuel = false;
                 FuelCalcManager.ClearPitBoxStrategy();
                 ProcessCommandMessage(commandData);
             }
-            else if (action == StringLookup.bok(20141))
+            else if (action == StringLookup.Get(20141))
             {
                 FuelCalcManager.NewLapEvent = true;
                 ProcessCommandMessage(commandData);
             }
-            else if (action == StringLookup.bok(20115))
+            else if (action == StringLookup.Get(20115))
             {
                 FuelCalcManager.NewLapEvent = false;
                 ProcessCommandMessage(commandData);
             }
-            else if (action == StringLookup.bok(20218))
+            else if (action == StringLookup.Get(20218))
             {
                 FuelCalcManager.LapTimeEvent = true;
                 ProcessCommandMessage(commandData);
             }
-            else if (action == StringLookup.bok(20193))
+            else if (action == StringLookup.Get(20193))
             {
                 FuelCalcManager.LapTimeEvent = false;
                 ProcessCommandMessage(commandData);
             }
-            else if (action == StringLookup.bok(20169))
+            else if (action == StringLookup.Get(20169))
             {
                 ScreenCapturerManager.iRacingCaptureAndSave();
                 ProcessCommandMessage(commandData);
             }
-            else if (action == StringLookup.bok(28206))
+            else if (action == StringLookup.Get(28206))
             {
                 if (!string.IsNullOrEmpty(_message))
                 {
@@ -117,52 +117,52 @@ namespace BrineRa.Helpers
         {
             FuelCommand = FuelToCommand = false;
             string action = commandData.Action;
-            if (action == StringLookup.bok(19741))
+            if (action == StringLookup.Get(19741))
             {
                 FuelCommand = true;
                 _messagePit = commandData.Message;
             }
-            else if (action == StringLookup.bok(19735))
+            else if (action == StringLookup.Get(19735))
             {
                 FuelToCommand = true;
                 _messagePit = commandData.Message;
             }
-            else if (action == StringLookup.bok(20164))
+            else if (action == StringLookup.Get(20164))
             {
                 if (FuelCalcManager.SetChangeTires())
                 {
                     ProcessCommandMessage(commandData);
                 }
             }
-            else if (action == StringLookup.bok(19761))
+            else if (action == StringLookup.Get(19761))
             {
                 if (FuelCalcManager.SetClearTires())
                 {
                     ProcessCommandMessage(commandData);
                 }
             }
-            else if (action == StringLookup.bok(19745))
+            else if (action == StringLookup.Get(19745))
             {
                 if (FuelCalcManager.SetOnlyRepair())
                 {
                     ProcessCommandMessage(commandData);
                 }
             }
-            else if (action == StringLookup.bok(19716))
+            else if (action == StringLookup.Get(19716))
             {
                 if (FuelCalcManager.HigherTiresPressure())
                 {
                     ProcessCommandMessage(commandData);
                 }
             }
-            else if (action == StringLookup.bok(19818))
+            else if (action == StringLookup.Get(19818))
             {
                 if (FuelCalcManager.LowerTiresPressure())
                 {
                     ProcessCommandMessage(commandData);
                 }
             }
-            else if (action == StringLookup.bok(27761))
+            else if (action == StringLookup.Get(27761))
             {
                 PitBoxCommand pitBoxCommand = PitBoxCommand.FromString(commandData.Message);
                 if (pitBoxCommand != null)
@@ -173,7 +173,7 @@ namespace BrineRa.Helpers
                     }
                 }
             }
-            else if (action == StringLookup.bok(19807))
+            else if (action == StringLookup.Get(19807))
             {
                 if (FuelCalcManager.ClearPitBoxStrategy())
                 {
@@ -185,9 +185,9 @@ namespace BrineRa.Helpers
         public static void ProcessCommandKey(CommandData commandData)
         {
             FuelCommand = false;
-            if (SendKeysManager.SendKey(commandData.Action, StringLookup.bok(19561).Equals(commandData.Message, StringComparison.InvariantCultureIgnoreCase)))
+            if (SendKeysManager.SendKey(commandData.Action, StringLookup.Get(19561).Equals(commandData.Message, StringComparison.InvariantCultureIgnoreCase)))
             {
-                AudioEngine.SpeakText(CommandManager.GetConstant(StringLookup.bok(19637)));
+                AudioEngine.SpeakText(CommandManager.GetConstant(StringLookup.Get(19637)));
             }
         }
 
@@ -196,22 +196,22 @@ namespace BrineRa.Helpers
             FuelCommand = false;
             bool execProcess = false;
             string action = commandData.Action;
-            if (action == StringLookup.bok(26915))
+            if (action == StringLookup.Get(26915))
             {
                 execProcess = ProcessStart(commandData.Message);
             }
-            else if (action == StringLookup.bok(26897))
+            else if (action == StringLookup.Get(26897))
             {
                 execProcess = ProcessKill(commandData.Message);
             }
-            else if (action == StringLookup.bok(26895))
+            else if (action == StringLookup.Get(26895))
             {
                 execProcess = ProcessKillStart(commandData.Message);
             }
 
             if (execProcess)
             {
-                AudioEngine.SpeakText(CommandManager.GetConstant(StringLookup.bok(19781)));
+                AudioEngine.SpeakText(CommandManager.GetConstant(StringLookup.Get(19781)));
             }
         }
 
@@ -259,13 +259,13 @@ namespace BrineRa.Helpers
         private static string ParseIracingData(string text)
         {
             string textParsed = text;
-            foreach (Match match in Regex.Matches(textParsed, StringLookup.bok(19886)))
+            foreach (Match match in Regex.Matches(textParsed, StringLookup.Get(19886)))
             {
                 string key = match.Value;
                 string value = iRacingPublicData.Instance[RemoveTag(key)];
                 if (IsNumeric(value))
                 {
-                    value = value.Replace(StringLookup.bok(30264), System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
+                    value = value.Replace(StringLookup.Get(30264), System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator);
                 }
 
                 textParsed = textParsed.Replace(key, value);
@@ -276,7 +276,7 @@ namespace BrineRa.Helpers
 
         private static string RemoveTag(string text)
         {
-            return text.Replace(StringLookup.bok(19878), string.Empty);
+            return text.Replace(StringLookup.Get(19878), string.Empty);
         }
 
         public static bool IsNumeric(object Expression)
