@@ -30,7 +30,7 @@ namespace BrineRa.Managers
 
         private static bool automaticFuel;
         private static bool driverMustLeavePits;
-        private static bool fuelAmountOnPitStopWhenNotAutomatic;
+        private static bool fuelAmountOnPitStopPending;
         private static int fuelAmountOnPitStop;
         private static bool pitEntryExitMessages;
         public static SdkWrapper iRacing;
@@ -103,7 +103,7 @@ namespace BrineRa.Managers
                 return;
             }
 
-            iRacingData.CalcUpateTime();
+            iRacingData.CalcUpdateTime();
 
             YamlDotNet.RepresentationModel.YamlMappingNode model =
                 DataUpdater.ParseYaml(iRacing.Sdk);
@@ -132,7 +132,7 @@ namespace BrineRa.Managers
                 ReplayModeUpdate(e.TelemetryInfo);
             }
 
-            EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemainin =
+            EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemaining =
                 e.TelemetryInfo.SessionTimeRemain.Value;
 
             CheckGridWarnings();
@@ -175,7 +175,6 @@ namespace BrineRa.Managers
                 }
 
                 stopWatch.Stop();
-                stopWatch = null;
             }
 
             iRacing = null;
@@ -244,7 +243,7 @@ namespace BrineRa.Managers
             iRacingData.EstimatedFuelToStartRace = 0;
 
             iRacingData.UpdateMetrics = true;
-            iRacingData.ResetCalcUpdateTime(10);
+            iRacingData.ResetCalcUpdateTime(TELEMETRY_UPDATE_FREQUENCY);
 
             iRacingData.IsWhiteFlag    = false;
             iRacingData.IsCheckeredFlag = false;
@@ -313,9 +312,9 @@ namespace BrineRa.Managers
             }
 
             if (EvbenorSessionInfo.Instance.CurrentSession.User.TrackSurfaces == TrackSurfaces.InPitStall &&
-                fuelAmountOnPitStopWhenNotAutomatic && fuelAmountOnPitStop > 0)
+                fuelAmountOnPitStopPending && fuelAmountOnPitStop > 0)
             {
-                fuelAmountOnPitStopWhenNotAutomatic = false;
+                fuelAmountOnPitStopPending = false;
 
                 iRacing.PitCommands.AddFuel(fuelAmountOnPitStop);
             }
@@ -663,8 +662,7 @@ namespace BrineRa.Managers
 
             iRacingData.RemainingLapVar = RoundToNearestTenth(iRacingData.RemainingLap);
 
-            float setupFuelLevel = EvbenorSessionInfo.Instance.CurrentSession.SetupFuelLevel;
-            iRacingData.FuelRemaining               = setupFuelLevel;
+            iRacingData.FuelRemaining               = EvbenorSessionInfo.Instance.CurrentSession.SetupFuelLevel;
 
             if (iRacingData.FuelRemaining <= 0 || iRacingData.AverageFuelBurnRace <= 0)
             {
@@ -819,11 +817,11 @@ namespace BrineRa.Managers
                 }
             }
 
-            bool isYelow                     = iRacingData.FlagYellow;
+            bool isYellow                    = iRacingData.FlagYellow;
             iRacingData.FlagYellow = flags.Contains(SessionFlags.Yellow);
             if (flags.Contains(SessionFlags.Yellow))
             {
-                if (!isYelow)
+                if (!isYellow)
                 {
                     OnFuelCalcEvent(FuelCalcEventEnum.FlagYellow);
                 }
@@ -943,11 +941,11 @@ namespace BrineRa.Managers
             iRacingData.PitSvRRP = iRacing.GetTelemetryValue<float>("dpRRPressureLF").Value;
         }
 
-        private static decimal RoundToNearestTenth(float time)
+        private static decimal RoundToNearestTenth(float value)
         {
-            double base10 = Math.Truncate(time);
+            double base10 = Math.Truncate(value);
 
-            double base01 = Math.Ceiling((time - Math.Truncate(time)) * 10) / 10;
+            double base01 = Math.Ceiling((value - Math.Truncate(value)) * 10) / 10;
 
             return Convert.ToDecimal(base10 + base01);
         }
@@ -960,7 +958,7 @@ namespace BrineRa.Managers
             bool isFuelWeightInLbs = imperial;
             if (imperial)
             {
-                val                        = (float)0.264172;
+                val                        = 0.264172f;
                 iRacingData.FuelUnitsVar       = CommandManager.GetConstant(CommandManager.GALLONS);
                 iRacingData.FuelUnitsAbbrevVar = "gal";
                 iRacingData.TempLabel          = "°F";
@@ -1041,7 +1039,7 @@ namespace BrineRa.Managers
             {
                 if (!EvbenorSessionInfo.Instance.DriverIsSpectator)
                 {
-                    ICPitCommands(true);
+                    ChangeTires(true);
 
                     ClearPitBoxStrategy();
                     return true;
@@ -1076,7 +1074,7 @@ namespace BrineRa.Managers
                     return false;
                 }
 
-                ICPitCommands(true, 3.4473786f);
+                ChangeTires(true, 3.4473786f);
                 return true;
             }
 
@@ -1093,7 +1091,7 @@ namespace BrineRa.Managers
                     return false;
                 }
 
-                ICPitCommands(true, -3.4473786f);
+                ChangeTires(true, -3.4473786f);
                 return true;
             }
 
@@ -1133,7 +1131,7 @@ namespace BrineRa.Managers
             return false;
         }
 
-        private static void ICPitCommands(bool change, float pressure = 0)
+        private static void ChangeTires(bool change, float pressureChange = 0)
         {
             TireChange tires     = new TireChange();
             tires.LeftFront.Change = change; //tires for the left side of the car
@@ -1141,13 +1139,13 @@ namespace BrineRa.Managers
             tires.RightFront.Change = change; //tires for the right side of the car 
             tires.RightRear.Change  = change;
 
-            if (pressure != 0)
+            if (pressureChange != 0)
             {
                 if (iRacingData.PitSvLFP == 0) GetTirePressures();
-                iRacingData.PitSvLFP += pressure;
-                iRacingData.PitSvLRP += pressure;
-                iRacingData.PitSvRFP += pressure;
-                iRacingData.PitSvRRP += pressure;
+                iRacingData.PitSvLFP += pressureChange;
+                iRacingData.PitSvLRP += pressureChange;
+                iRacingData.PitSvRFP += pressureChange;
+                iRacingData.PitSvRRP += pressureChange;
 
                 tires.LeftFront.Pressure = iRacingData.PitSvLFP.ParseInt();
                 tires.LeftRear.Pressure  = iRacingData.PitSvLRP.ParseInt();
@@ -1162,8 +1160,7 @@ namespace BrineRa.Managers
         private static void CheckPitBoxLimit()
         {
             DriverResult user = EvbenorSessionInfo.Instance.CurrentSession.User;
-            bool isInPits = user.isPittingIn;
-            if (isInPits)
+            if (user.isPittingIn)
             {
                 iRacingData.PitLaneTimeSeconds = EvbenorSessionInfo.Instance.CurrentSession.SessionTime;
                 iRacingData.PitEntry           = true;
@@ -1528,7 +1525,7 @@ namespace BrineRa.Managers
                     fuelAmountOnPitStop = GetFuelFromCarMetricsByAmount(iRacingData.FuelRequiredAtPitstop);
                     iRacing.PitCommands.AddFuel(fuelAmountOnPitStop);
 
-                    fuelAmountOnPitStopWhenNotAutomatic = true;
+                    fuelAmountOnPitStopPending = true;
                 }
 
                 return;

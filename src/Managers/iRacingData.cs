@@ -125,7 +125,7 @@ namespace BrineRa.Managers
         public int EnergyERSBatteryLeftEnd;
 
         /// <summary>UpdateTime becomes the seconds since the last telemetry update.</summary>
-        public void CalcUpateTime()
+        public void CalcUpdateTime()
         {
             if (_updateWatch.IsRunning)
             {
