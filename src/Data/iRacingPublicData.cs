@@ -639,9 +639,9 @@ namespace BrineRa.Data
             if (EvbenorSessionInfo.Instance.CurrentSession != null)
             {
                 SessionTime = ConversionUtils.GetTimeLong(EvbenorSessionInfo.Instance.CurrentSession.SessionTime);
-                SessionTimeRemain = ConversionUtils.GetTimeLong(EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemainin);
+                SessionTimeRemain = ConversionUtils.GetTimeLong(EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemaining);
                 SessionTimeEx = ConversionUtils.GetTime(EvbenorSessionInfo.Instance.CurrentSession.SessionTime, "00:00:00.0");
-                SessionTimeRemainEx = ConversionUtils.GetTime(EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemainin, "00:00:00.0");
+                SessionTimeRemainEx = ConversionUtils.GetTime(EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemaining, "00:00:00.0");
                 SessionType = EvbenorSessionInfo.Instance.CurrentSession.Type.ToString();
                 SessionState = EvbenorSessionInfo.Instance.CurrentSession.State;
                 IncidentLimit = EvbenorSessionInfo.Instance.IncidentLimit.ToString();

@@ -118,21 +118,21 @@ namespace BrineRa.Simulator
       {
         return;
       }
-      DriverResult userDriverReuslt = null;
+      DriverResult userDriverResult = null;
       if (EvbenorSessionInfo.Instance.CurrentSession != null)
       {
-        userDriverReuslt = EvbenorSessionInfo.Instance.CurrentSession.User;
+        userDriverResult = EvbenorSessionInfo.Instance.CurrentSession.User;
       }
-      if (userDriverReuslt == null)
+      if (userDriverResult == null)
       {
         return;
       }
-      var bestLap = userDriverReuslt.Laps.Where(c => c.IsNormalLap && c.FuelConsumption > 0f).OrderByDescending(c => c.FuelConsumption).FirstOrDefault();
+      var bestLap = userDriverResult.Laps.Where(c => c.IsNormalLap && c.FuelConsumption > 0f).OrderByDescending(c => c.FuelConsumption).FirstOrDefault();
       if (bestLap != null)
       {
         AddLap(bestLap, Weights.NormalLap);
       }
-      var fuelLaps = userDriverReuslt.Laps.Where(c => c.FuelConsumption > 0f).OrderByDescending(c => c.Number).ToArray();
+      var fuelLaps = userDriverResult.Laps.Where(c => c.FuelConsumption > 0f).OrderByDescending(c => c.Number).ToArray();
       if (fuelLaps != null && fuelLaps.Length != 0)
       {
         foreach (var lap in fuelLaps)
@@ -172,13 +172,11 @@ namespace BrineRa.Simulator
       var userFastestLapFuel = EvbenorSessionInfo.Instance.UserFastestLapFuel;
       if (userFastestLapFuel > 0f && !IsQueueFull())
       {
-        var index = 0;
         var weightsValue = WeightsValues[Weights.NormalLap];
-        var lC = new LapContainer(userFastestLapFuel, Weights.NormalLap, weightsValue);
+        var container = new LapContainer(userFastestLapFuel, Weights.NormalLap, weightsValue);
         while (!IsQueueFull())
         {
-          Queue.Enqueue(lC, weightsValue);
-          index++;
+          Queue.Enqueue(container, weightsValue);
         }
       }
     }

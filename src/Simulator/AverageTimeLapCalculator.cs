@@ -123,35 +123,33 @@ namespace BrineRa.Simulator
       Weights weights;
       var race = EvbenorSessionInfo.Instance.Race;
       var qualification = EvbenorSessionInfo.Instance.Qualification;
-      List<DriverResult> list;
-      Lap[] array;
+      List<DriverResult> driverResults;
+      Lap[] validLaps;
       bool isUser;
-      Lap[] array2;
       Lap lap;
       if (driverResult != null && race != null)
       {
         if (driverResult.Laps.Any(c => c.IsTimeValid))
         {
-          list = new List<DriverResult>();
+          driverResults = new List<DriverResult>();
           if (carIdx != -1)
           {
-            list.Add(driverResult);
+            driverResults.Add(driverResult);
           }
-          list.AddRange(
+          driverResults.AddRange(
             from c in race.Results
             where c.CarClassID == driverResult.CarClassID &&
               c.CarIdx != carIdx &&
               c.Position > 0
             orderby c.Position
             select c);
-          var driverResults = list;
           foreach (var result in driverResults)
           {
-            array = (from c in result.Laps
+            validLaps = (from c in result.Laps
                      where c.Time > 1.0 && c.IsTimeValid
                      orderby c.Number descending
                      select c).ToArray();
-            if (array != null && array.Length != 0)
+            if (validLaps != null && validLaps.Length != 0)
             {
               isUser = false;
               if (carIdx != -1)
@@ -162,10 +160,9 @@ namespace BrineRa.Simulator
               {
                 isUser = result.Position == 1;
               }
-              array2 = array;
-              for (var index = 0; index < array2.Length; ++index)
+              for (var index = 0; index < validLaps.Length; ++index)
               {
-                lap = array2[index];
+                lap = validLaps[index];
                 if (lap.WasUnderCaution)
                 {
                   weights = Weights.CautionLap;
@@ -223,19 +220,17 @@ namespace BrineRa.Simulator
 
     private void AddFastestLaps(int carIdx, int count)
     {
-      var driverFastesLapTime = EvbenorSessionInfo.Instance.GetDriverFastesLapTime(carIdx);
-      if (!(driverFastesLapTime > 0.0) || IsQueueFull())
+      var driverFastestLapTime = EvbenorSessionInfo.Instance.GetDriverFastestLapTime(carIdx);
+      if (!(driverFastestLapTime > 0.0) || IsQueueFull())
       {
         return;
       }
-      var index = 0;
       var weightsValue = WeightsValues[Weights.NonLeaderQualLap];
-      var lC = new LapContainer(driverFastesLapTime, Weights.NonLeaderQualLap, weightsValue);
+      var container = new LapContainer(driverFastestLapTime, Weights.NonLeaderQualLap, weightsValue);
       while (!IsQueueFull() && count > 0)
       {
-        index++;
         count--;
-        Queue.Enqueue(lC, weightsValue);
+        Queue.Enqueue(container, weightsValue);
       }
     }
 

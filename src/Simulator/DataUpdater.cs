@@ -74,11 +74,11 @@ namespace BrineRa.Simulator
                     }
                     yamlSessionInfo = sb.ToString();
                 }
-                int session = yamlSessionInfo.IndexOf("CameraInfo:");
-                int driver = yamlSessionInfo.IndexOf("DriverInfo:");
-                if (session > 0 && driver > session)
+                int cameraInfoStart = yamlSessionInfo.IndexOf("CameraInfo:");
+                int driverInfoStart = yamlSessionInfo.IndexOf("DriverInfo:");
+                if (cameraInfoStart > 0 && driverInfoStart > cameraInfoStart)
                 {                    
-                    yamlSessionInfo = yamlSessionInfo.Remove(session, driver - session);
+                    yamlSessionInfo = yamlSessionInfo.Remove(cameraInfoStart, driverInfoStart - cameraInfoStart);
                 }
                 using (StringReader reader = new StringReader(yamlSessionInfo))
                 {
@@ -241,7 +241,7 @@ namespace BrineRa.Simulator
                 driver.LapDistPct = telemetry.CarIdxLapDistPct.Value[driverIdx];
                 driver.IsInPits = telemetry.CarIdxOnPitRoad.Value[driverIdx] || driver.TrackSurfaces == TrackSurfaces.InPitStall;
 
-                bool wasCautinFlagThrown = (result.Flags.Contains(SessionFlags.Caution) || result.Flags.Contains(SessionFlags.CautionWaving));
+                bool wasCautionFlagThrown = (result.Flags.Contains(SessionFlags.Caution) || result.Flags.Contains(SessionFlags.CautionWaving));
                 bool wasYellowFlagThrown = (result.Flags.Contains(SessionFlags.Yellow) || result.Flags.Contains(SessionFlags.YellowWaving));
 
                 driver.isLastLapBestTime = false;
@@ -332,7 +332,7 @@ namespace BrineRa.Simulator
                         Position = driver.Position,
                         ClassPosition = driver.ClassPosition,
                         WasOnPitRoad = driver.IsInPits,
-                        WasUnderCaution = wasCautinFlagThrown || wasYellowFlagThrown,
+                        WasUnderCaution = wasCautionFlagThrown || wasYellowFlagThrown,
                         BeginLapDistPct = telemetry.CarIdxLapDistPct.Value[driverIdx]
                     };
                     if (driver.CarIdx == result.UserCarIdx)
@@ -356,7 +356,7 @@ namespace BrineRa.Simulator
                     {
                         driver.CurrentLap.WasOnPitRoad = true;
                     }
-                    if (wasCautinFlagThrown || wasYellowFlagThrown)
+                    if (wasCautionFlagThrown || wasYellowFlagThrown)
                     {
                         driver.CurrentLap.WasUnderCaution = true;
                     }
@@ -376,7 +376,7 @@ namespace BrineRa.Simulator
                         Position = driver.Position,
                         ClassPosition = driver.ClassPosition,
                         WasOnPitRoad = driver.IsInPits,
-                        WasUnderCaution = wasCautinFlagThrown || wasYellowFlagThrown,
+                        WasUnderCaution = wasCautionFlagThrown || wasYellowFlagThrown,
                         BeginLapDistPct = telemetry.CarIdxLapDistPct.Value[driverIdx]
                     };
                     driver.LapsUpdated = true;
@@ -414,8 +414,8 @@ namespace BrineRa.Simulator
             if (EvbenorSessionInfo.Instance.CurrentSession.Number != telemetryInfo.SessionNum.Value)
                 return;            
             EvbenorSessionInfo.Instance.CurrentSession.SessionTime = telemetryInfo.SessionTime.Value;
-            EvbenorSessionInfo.Instance.CurrentSession.PrevSessionTimeRemainin = EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemainin;
-            EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemainin = telemetryInfo.SessionTimeRemain.Value;
+            EvbenorSessionInfo.Instance.CurrentSession.PrevSessionTimeRemaining = EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemaining;
+            EvbenorSessionInfo.Instance.CurrentSession.SessionTimeRemaining = telemetryInfo.SessionTimeRemain.Value;
             EvbenorSessionInfo.Instance.CurrentSession.Flags = telemetryInfo.SessionFlags.Value;
             EvbenorSessionInfo.Instance.CurrentSession.State = telemetryInfo.SessionState.Value;
             //Updates if driver was changed (team race)

@@ -435,7 +435,7 @@ namespace BrineRa.Simulator
             return 0.0f;
         }
 
-        public double GetDriverFastesLapTime(SessionType sessionType, int carIdx)
+        public double GetDriverFastestLapTime(SessionType sessionType, int carIdx)
         {
             var session = Sessions.FirstOrDefault(c => c.Type == sessionType);
 
@@ -447,25 +447,25 @@ namespace BrineRa.Simulator
             return 0.0d;
         }
 
-        public double GetDriverFastesLapTime(int carIdx)
+        public double GetDriverFastestLapTime(int carIdx)
         {
             if (carIdx == this.UserCarIdx)
                 return UserFastestLaptime;
 
-            var fastest = GetDriverFastesLapTime(SessionType.Qualify, carIdx);
+            var fastest = GetDriverFastestLapTime(SessionType.Qualify, carIdx);
 
             if (fastest > 0)
                 return fastest;
 
-            fastest = GetDriverFastesLapTime(SessionType.Race, carIdx);
+            fastest = GetDriverFastestLapTime(SessionType.Race, carIdx);
             if (fastest > 0)
                 return fastest;
 
-            fastest = GetDriverFastesLapTime(SessionType.Warmup, carIdx);
+            fastest = GetDriverFastestLapTime(SessionType.Warmup, carIdx);
             if (fastest > 0)
                 return fastest;
 
-            return GetDriverFastesLapTime(SessionType.Practice, carIdx);
+            return GetDriverFastestLapTime(SessionType.Practice, carIdx);
         }
 
         public List<string> GetLog()
@@ -478,7 +478,7 @@ namespace BrineRa.Simulator
                 log.Add("Session flags: " + CurrentSession.Flags);
 
                 log.Add("Session state: " + CurrentSession.State);
-                log.Add("Session Remaining: " + CurrentSession.SessionTimeRemainin);
+                log.Add("Session Remaining: " + CurrentSession.SessionTimeRemaining);
 
                 log.Add("FuelCalculator UserMaxLapFuel: " + GetUserFastestLapFuel());
                 log.Add("FuelCalculator EstimatedLapsRemainig: " + CurrentSession.UserEstimatedLapsRemaining);

@@ -31,9 +31,9 @@ namespace BrineRa.Simulator
         public int LapsTotal { get; set; }
         public double SessionLength { get; set; }
         public double SessionTime { get; set; }
-        public double SessionTimeRemainin { get; set; }
-        public double PrevSessionTimeRemainin { get; set; }
-        public bool SessionTimeRemainingDec => SessionTimeRemainin <= PrevSessionTimeRemainin;
+        public double SessionTimeRemaining { get; set; }
+        public double PrevSessionTimeRemaining { get; set; }
+        public bool SessionTimeRemainingDec => SessionTimeRemaining <= PrevSessionTimeRemaining;
         public bool SessionLengthDecidedByLaps { get; set; }
         public bool HasEstimatedLapsTotal { get; set; }
         public double AverageLaptime { get; internal set; }
@@ -104,7 +104,7 @@ namespace BrineRa.Simulator
         public bool IsTimeGrid => this.Type == SessionType.Race && this.State == SessionStates.GetInCar;
         public bool UserNeedEnterGrid => this.IsTimeGrid && !this.Flags.Contains(Bitfields.SessionFlags.Servicible);
 
-        private AverageTimeLapCalculator _averageTimeLenapCalculator;
+        private AverageTimeLapCalculator _averageTimeLapCalculator;
         private AverageFuelLapCalculator _averageFuelLapCalculator;
 
         public List<AverageTimeLapCalculator.LapContainer> UserCalculationLaps = new List<AverageTimeLapCalculator.LapContainer>();
@@ -118,7 +118,7 @@ namespace BrineRa.Simulator
             get {
                 if (this.SessionTime < 1) return false;
                 if (!this.UserNeedEnterGrid) return false;
-                var inGrid = this.SessionTimeRemainin;
+                var inGrid = this.SessionTimeRemaining;
                 if (inGrid > 240) {
                     inGrid = GridTime + 1 - this.SessionTime;
                 }
@@ -130,7 +130,7 @@ namespace BrineRa.Simulator
                 if (SessionTime < 1) return false;
                 if (AverageLapFuel <= 0) return false;
                 if (!UserNeedEnterGrid) return true;
-                var inGrid = SessionTimeRemainin;
+                var inGrid = SessionTimeRemaining;
                 if (inGrid > 240)
                 {
                     inGrid = GridTime + 1 - SessionTime;
@@ -146,9 +146,9 @@ namespace BrineRa.Simulator
 
         public float GetValidFuelBurn(float fuelBurn) {
             if (this._maxFuelBurn == 0) return fuelBurn;
-            var maxMinFuelBurn = this._maxFuelBurn * 0.1f;
-            var maxMaxFuelBurn = this._maxFuelBurn * 1.8f;
-            if (fuelBurn > maxMinFuelBurn && fuelBurn < maxMaxFuelBurn) return fuelBurn;
+            var minValidFuelBurn = this._maxFuelBurn * 0.1f;
+            var maxValidFuelBurn = this._maxFuelBurn * 1.8f;
+            if (fuelBurn > minValidFuelBurn && fuelBurn < maxValidFuelBurn) return fuelBurn;
             return 0;
         }
 
@@ -196,7 +196,7 @@ namespace BrineRa.Simulator
         public void UpdateRemainingEstimations() {
             IsFinalLap = false;
             this.EstimatedSessionLength = SessionLength;
-            this.EstimatedSessionTimeRemaining = SessionTimeRemainin;
+            this.EstimatedSessionTimeRemaining = SessionTimeRemaining;
             this.EstimatedLapsTotal = LapsTotal;
             this.EstimatedLapsRemaining = LapsRemaining;
             if (IsCheckered) {
@@ -208,14 +208,14 @@ namespace BrineRa.Simulator
                 this.UserEstimatedLapsRemaining = 0;
                 return;
             }
-            var isTimeGrid = LapTracker.TryAdvanceCounter(IsTimeGrid, SessionTime);
-            var anyLeaderOnPit = Results.Any(d => d.isNewLap) || isTimeGrid;
-            var averageLapTime = GetAverageLapTime(anyLeaderOnPit);
+            var isGridCounterAdvanced = LapTracker.TryAdvanceCounter(IsTimeGrid, SessionTime);
+            var calculate = Results.Any(d => d.isNewLap) || isGridCounterAdvanced;
+            var averageLapTime = GetAverageLapTime(calculate);
             if (this.LapsTotal < 1 || this.LapsTotal == int.MaxValue) {
                 this.SessionLengthDecidedByLaps = false;
-                this.EstimatedsRemainingTimeBased(averageLapTime);
+                this.EstimateRemainingTimeBased(averageLapTime);
             } else if (SessionLength <= TimeSpan.FromHours(100).TotalSeconds) {
-                this.EstimatedsRemainingTimeBased(averageLapTime);
+                this.EstimateRemainingTimeBased(averageLapTime);
                 if (this.EstimatedLapsTotal >= this.LapsTotal) {
                     this.SessionLengthDecidedByLaps = true;
                     this.EstimatedLapsTotal = LapsTotal;
@@ -230,7 +230,7 @@ namespace BrineRa.Simulator
             }
             if (User != null)
             {
-                var averageLapTimeUser = GetAverageLapTime(anyLeaderOnPit, UserCarIdx);
+                var averageLapTimeUser = GetAverageLapTime(calculate, UserCarIdx);
                 if (SessionLengthDecidedByLaps) {
                     this.UserEstimatedLapsTotal = this.EstimatedLapsTotal;
                     if (Type == SessionType.Race) {
@@ -244,7 +244,7 @@ namespace BrineRa.Simulator
             IsFinalLap = Flags.Contains(Bitfields.SessionFlags.White);
         }
 
-        private void EstimatedsRemainingTimeBased(double averageLapTime) {
+        private void EstimateRemainingTimeBased(double averageLapTime) {
             if (averageLapTime <= 1 || this.Leader == null) {
                 this.HasEstimatedLapsTotal = false;
                 return;
@@ -258,9 +258,9 @@ namespace BrineRa.Simulator
             if (Type != SessionType.Race) {
                 laps = 0;
             }
-            bool isGrid = (this.State == SessionStates.CoolDown || this.State == SessionStates.Checkered);
-            var sessionLength = this.State == SessionStates.Racing ? this.SessionTimeRemainin : this.SessionLength;
-            if (sessionLength > 0 && !isGrid) {
+            bool isFinished = (this.State == SessionStates.CoolDown || this.State == SessionStates.Checkered);
+            var sessionLength = this.State == SessionStates.Racing ? this.SessionTimeRemaining : this.SessionLength;
+            if (sessionLength > 0 && !isFinished) {
                 this.EstimatedLapsRemaining = (int) Math.Ceiling((sessionLength + LeaderCurrentLapTime) / averageLapTime);
                 this.EstimatedLapsTotal = this.EstimatedLapsRemaining + laps;
             } else {
@@ -276,8 +276,8 @@ namespace BrineRa.Simulator
         private void EstimatedSessionAndTimeRemaining(double averageLapTime) {
             var timeRemaining = (EstimatedLapsRemaining * averageLapTime);
             if (EstimatedLapsRemaining > 1) {
-                EstimatedSessionLength = this.SessionLength - this.SessionTimeRemainin + timeRemaining - LeaderCurrentLapTime;
-                if (this.SessionTimeRemainin < 0) {
+                EstimatedSessionLength = this.SessionLength - this.SessionTimeRemaining + timeRemaining - LeaderCurrentLapTime;
+                if (this.SessionTimeRemaining < 0) {
                     EstimatedSessionLength = timeRemaining;
                 }
                 LastEstimatedSessionLength = EstimatedSessionLength;
@@ -302,10 +302,10 @@ namespace BrineRa.Simulator
                 return;
             }
             var laps = User.PreviousLapComplete;
-            bool isGrid = State == SessionStates.CoolDown || State == SessionStates.Checkered;
-            var sessionLength = RaceStarted ? this.SessionTimeRemainin : this.SessionLength;
+            bool isFinished = State == SessionStates.CoolDown || State == SessionStates.Checkered;
+            var sessionLength = RaceStarted ? this.SessionTimeRemaining : this.SessionLength;
 
-            if (sessionLength > 0 && !isGrid) {
+            if (sessionLength > 0 && !isFinished) {
                 this.UserEstimatedLapsRemaining = (int) Math.Ceiling((sessionLength + UserCurrentLapTime) / averageLapTime);
                 this.UserEstimatedLapsTotal = this.UserEstimatedLapsRemaining + laps;
                 if (RaceStarted && AverageLaptime > 1 && this.EstimatedLapsRemaining > 1 && sessionLength > -1) {
@@ -333,10 +333,9 @@ namespace BrineRa.Simulator
             this.UserEstimateSessionAndTimeRemaining(averageLapTime);
         }
 
-        private void CheckUserOneMoreLap(bool val)
+        private void CheckUserOneMoreLap(bool oneMoreLap)
         {
-            var check = val;
-            if (check) {
+            if (oneMoreLap) {
                 this.UserOneMoreLap = true;
                 UserOneMoreLapLast = User.CurrentLapNumber;
                 return;
@@ -353,8 +352,8 @@ namespace BrineRa.Simulator
             if (UserEstimatedLapsRemaining == 0) return;
             var timeRemaining = (UserEstimatedLapsRemaining * averageLapTime);
             if (UserEstimatedLapsRemaining > 1) {
-                this.UserEstimatedSessionLength = this.SessionLength - this.SessionTimeRemainin + timeRemaining - UserCurrentLapTime;
-                if (this.SessionTimeRemainin < 0) {
+                this.UserEstimatedSessionLength = this.SessionLength - this.SessionTimeRemaining + timeRemaining - UserCurrentLapTime;
+                if (this.SessionTimeRemaining < 0) {
                     this.UserEstimatedSessionLength = timeRemaining;
                 }
             }
@@ -370,12 +369,12 @@ namespace BrineRa.Simulator
                 this.UserAverageLaptime = this.AverageLaptime;
                 return this.AverageLaptime;
             }
-            if (this._averageTimeLenapCalculator == null || this._averageTimeLenapCalculator.TrackId != EvbenorSessionInfo.Instance.TrackId)
-                this._averageTimeLenapCalculator = new AverageTimeLapCalculator(EvbenorSessionInfo.Instance.TrackId, EvbenorSessionInfo.Instance.TrackLength);
+            if (this._averageTimeLapCalculator == null || this._averageTimeLapCalculator.TrackId != EvbenorSessionInfo.Instance.TrackId)
+                this._averageTimeLapCalculator = new AverageTimeLapCalculator(EvbenorSessionInfo.Instance.TrackId, EvbenorSessionInfo.Instance.TrackLength);
             if (calculate)
-                this._averageTimeLenapCalculator.Update(carIdx);
+                this._averageTimeLapCalculator.Update(carIdx);
             if (carIdx == -1) {
-                this.AverageLaptime = this.AverageLaptime == 0 || calculate ? this._averageTimeLenapCalculator.Calculate() : this.AverageLaptime;
+                this.AverageLaptime = this.AverageLaptime == 0 || calculate ? this._averageTimeLapCalculator.Calculate() : this.AverageLaptime;
                 if (this.AverageLaptime < 1)
                     this.AverageLaptime = EvbenorSessionInfo.Instance.DriverCarEstLapTime;
                 if (calculate)
@@ -385,7 +384,7 @@ namespace BrineRa.Simulator
             if (carIdx == LeaderCarIdx) {
                 this.UserAverageLaptime = this.AverageLaptime;
             } else {
-                this.UserAverageLaptime = this.UserAverageLaptime == 0 || calculate ? this._averageTimeLenapCalculator.Calculate() : this.UserAverageLaptime;
+                this.UserAverageLaptime = this.UserAverageLaptime == 0 || calculate ? this._averageTimeLapCalculator.Calculate() : this.UserAverageLaptime;
                 if (calculate)
                     UpdateCalculationLaps(UserCalculationLaps);
             }
@@ -397,8 +396,8 @@ namespace BrineRa.Simulator
         private void UpdateCalculationLaps(List<AverageTimeLapCalculator.LapContainer> list)
         {
             list.Clear();
-            foreach (var containter in this._averageTimeLenapCalculator.CalculationLaps) {
-                list.Add(containter);
+            foreach (var container in this._averageTimeLapCalculator.CalculationLaps) {
+                list.Add(container);
             }
         }
 
@@ -408,7 +407,7 @@ namespace BrineRa.Simulator
                 this.Sof = 0;
                 return;
             }
-            var s = (double)1600 / Math.Log(2);
+            var s = 1600 / Math.Log(2);
             var sum = 0.0;
             foreach (var driver in Results) {
                 sum += Math.Exp(-driver.IRating / s);
