@@ -61,7 +61,7 @@ namespace BrineRa.Data
         private string _pitOptRepairLeft;
         private string _driverName;
         private string _tempLabel;
-        private string _userIrRating;
+        private string _userIRatingChange;
         private string _userIrRatingPrediction;
         private string _userIrRatingLowerPosition;
 
@@ -404,8 +404,8 @@ namespace BrineRa.Data
         [DisplayCommand("Cambio en el iRating según la posición.", "Change in iRating according to position.", true)]
         public string UserIRatingChange
         {
-            get => _userIrRating;
-            set => _userIrRating = value;
+            get => _userIRatingChange;
+            set => _userIRatingChange = value;
         }
 
         [DisplayCommand("Predicción del iRating según la posición", "iRating prediction by position.", true)]
@@ -551,8 +551,7 @@ namespace BrineRa.Data
                     {
                         if (_instance == null)
                         {
-                            var newIrPublicData = new iRacingPublicData();
-                            var oldInstance = System.Threading.Interlocked.Exchange(ref _instance, newIrPublicData);
+                            System.Threading.Interlocked.Exchange(ref _instance, new iRacingPublicData());
                             _instance.Reset();
                         }
                     }
@@ -569,9 +568,8 @@ namespace BrineRa.Data
             AverageFuel = avgFuel.ToString("0.0##");
             AverageFuelFloat = iRacingData.AverageFuelBurnRace * iRacingData.FuelMultiplier;
 
-            var lastLapFuelBurn = ConversionUtils.FloatToString(
+            LastLapFuelBurn = ConversionUtils.FloatToString(
                 iRacingData.LastLapFuelBurn * iRacingData.FuelMultiplier, 2);
-            LastLapFuelBurn = lastLapFuelBurn;
 
             EstimatedLaps = iRacingData.EstimatedLaps < 2501 
                 ? ConversionUtils.FloatToString(iRacingData.EstimatedLaps, 1) 
@@ -660,11 +658,10 @@ namespace BrineRa.Data
 
                 UpdateFahrenheitCelsius();
 
-                TrackSurfaceTemp = _trackSurfaceTempTemp;
-                WeatherTemp = _weatherTempTemp;
-                TrackAirTemp = _trackAirTempTemp;
-                TrackAirTemp = _trackAirTempTemp;
-                TrackTemp = _trackTempTemp;
+                TrackSurfaceTemp = _trackSurfaceTempText;
+                WeatherTemp = _weatherTempText;
+                TrackAirTemp = _trackAirTempText;
+                TrackTemp = _trackTempText;
                 TrackTempCrew = _trackTempCrewTemp;
 
                 DriverResult driver = EvbenorSessionInfo.Instance.CurrentSession.User;
@@ -695,10 +692,10 @@ namespace BrineRa.Data
             return p + "";
         }
 
-        private string _trackSurfaceTempTemp = string.Empty;
-        private string _weatherTempTemp = string.Empty;
-        private string _trackAirTempTemp = string.Empty;
-        private string _trackTempTemp = string.Empty;
+        private string _trackSurfaceTempText = string.Empty;
+        private string _weatherTempText = string.Empty;
+        private string _trackAirTempText = string.Empty;
+        private string _trackTempText = string.Empty;
         private string _trackTempCrewTemp = string.Empty;
 
         private void UpdateFahrenheitCelsius()
@@ -712,25 +709,25 @@ namespace BrineRa.Data
             if (_lastTrackSurfaceTemp != EvbenorSessionInfo.Instance.TrackSurfaceTemp)
             {
                 _lastTrackSurfaceTemp = EvbenorSessionInfo.Instance.TrackSurfaceTemp;
-                _trackSurfaceTempTemp = CelsiusToFahrenheitIfRequired(_lastTrackSurfaceTemp);
+                _trackSurfaceTempText = CelsiusToFahrenheitIfRequired(_lastTrackSurfaceTemp);
             }
 
             if (_lastWeatherTemp != EvbenorSessionInfo.Instance.WeatherTemp)
             {
                 _lastWeatherTemp = EvbenorSessionInfo.Instance.WeatherTemp;
-                _weatherTempTemp = CelsiusToFahrenheitIfRequired(_lastWeatherTemp);
+                _weatherTempText = CelsiusToFahrenheitIfRequired(_lastWeatherTemp);
             }
 
             if (_lastTrackAirTemp != EvbenorSessionInfo.Instance.TrackAirTemp)
             {
                 _lastTrackAirTemp = EvbenorSessionInfo.Instance.TrackAirTemp;
-                _trackAirTempTemp = CelsiusToFahrenheitIfRequired(_lastTrackAirTemp);
+                _trackAirTempText = CelsiusToFahrenheitIfRequired(_lastTrackAirTemp);
             }
 
             if (_lastTrackTemp != EvbenorSessionInfo.Instance.TrackTemp)
             {
                 _lastTrackTemp = EvbenorSessionInfo.Instance.TrackTemp;
-                _trackTempTemp = CelsiusToFahrenheitIfRequired(_lastTrackTemp);
+                _trackTempText = CelsiusToFahrenheitIfRequired(_lastTrackTemp);
             }
 
             if (_lastTrackTempCrew == EvbenorSessionInfo.Instance.TrackTempCrew)
@@ -742,17 +739,13 @@ namespace BrineRa.Data
 
         private string CelsiusToFahrenheitIfRequired(double celsiusTemp)
         {
-            var isImperial = ConfigHelper.ImperialUnits;
-
-            if (isImperial)
+            if (ConfigHelper.ImperialUnits)
             {
                 celsiusTemp = 9.0 / 5.0 * celsiusTemp + 32;
             }
 
             // round & format
-            var result = (int) Math.Round(celsiusTemp);
-
-            return result.ToString();
+            return ((int) Math.Round(celsiusTemp)).ToString();
         }
     }
 }

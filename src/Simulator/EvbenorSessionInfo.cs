@@ -142,12 +142,12 @@ namespace BrineRa.Simulator
             return UserFastestLaptime;
         }
 
-        private bool DecodeSessionInfo(YamlDotNet.RepresentationModel.YamlMappingNode root, double st)
+        private bool DecodeSessionInfo(YamlDotNet.RepresentationModel.YamlMappingNode root, double sessionTime)
         {
             var weekendInfo = root.GetMappingNode("WeekendInfo");
             var sessionId = weekendInfo.ParseInt("SessionID");
 
-            if ((sessionId != this.Id) || (sessionId == 0 && st < _oldSessionTime))
+            if ((sessionId != this.Id) || (sessionId == 0 && sessionTime < _oldSessionTime))
             {
                 BrineRa.Managers.FuelCalcManager.iRacingDataReset();
                 Clear();
@@ -157,11 +157,11 @@ namespace BrineRa.Simulator
 
             if (DataUpdater.isSessionUpdated || DriverPitBoxDistPct <= 0)
             {
-                UpdateSummary(weekendInfo, st);
+                UpdateSummary(weekendInfo, sessionTime);
                 UpdateDriver(root.GetMappingNode("DriverInfo"));
             }
 
-            _oldSessionTime = st;
+            _oldSessionTime = sessionTime;
 
             if (DriverPitBoxDistPct <= 0 || DriverCarEstLapTime <= 0)
             {
@@ -176,14 +176,12 @@ namespace BrineRa.Simulator
             return float.Parse(value.Substring(0, value.IndexOf(' ')), System.Globalization.CultureInfo.InvariantCulture);
         }
 
-        private void UpdateSummary(YamlDotNet.RepresentationModel.YamlMappingNode weekendInfo, double st)
+        private void UpdateSummary(YamlDotNet.RepresentationModel.YamlMappingNode weekendInfo, double sessionTime)
         {
             TrackId = weekendInfo.ParseInt("TrackID");
 
-            var trackDisplayName = weekendInfo.GetString("TrackDisplayName");
-            TrackName = trackDisplayName;
-            var trackDisplayShortName = weekendInfo.GetString("TrackDisplayShortName");
-            TrackNameUnique = trackDisplayShortName;
+            TrackName = weekendInfo.GetString("TrackDisplayName");
+            TrackNameUnique = weekendInfo.GetString("TrackDisplayShortName");
             TrackLength = ConversionUtils.ParseFloat(weekendInfo.GetString("TrackLength"), 0.0f) * 1000;
             NumCarClasses = weekendInfo.ParseInt("NumCarClasses");
             TrackPitSpeedLimit = ConversionUtils.ParseFloat(weekendInfo.GetString("TrackPitSpeedLimit"), 0.0f);
@@ -192,13 +190,13 @@ namespace BrineRa.Simulator
             TrackAirTemp = ConversionUtils.ParseFloat(weekendInfo.GetString("TrackAirTemp"), 0.0f);
 
             var isOfficial = weekendInfo.ParseInt("Official") == 1;
-            var WeatherDeclaredWet = weekendInfo.GetMappingNode("WeatherDeclaredWet");
-            WeatherTemp = ConversionUtils.ParseFloat(WeatherDeclaredWet.GetString("Temp"), 0.0f);
+            var weatherDeclaredWet = weekendInfo.GetMappingNode("WeatherDeclaredWet");
+            WeatherTemp = ConversionUtils.ParseFloat(weatherDeclaredWet.GetString("Temp"), 0.0f);
 
-            var isWetTrack = (WeatherDeclaredWet.ParseInt("isWet") == 1);
+            var isWetTrack = (weatherDeclaredWet.ParseInt("isWet") == 1);
             Official = isOfficial && !isWetTrack;
 
-            var str = WeatherDeclaredWet.GetString("IncidentLimit");
+            var str = weatherDeclaredWet.GetString("IncidentLimit");
             if ("n/a".Equals(str))
             {
                 IncidentLimit = 0;
@@ -354,11 +352,9 @@ namespace BrineRa.Simulator
                 var carIdx = item.ParseByte("CarIdx");
                 var userId = item.ParseInt("UserID");
 
-                var driver = session.Results.FirstOrDefault(c => (c.CarIdx == carIdx));
-
                 if (item.HasNonEmptyValue("IsSpectator") || item.HasNonEmptyValue("CarIsPaceCar")) continue;
 
-                driver = new DriverResult();
+                var driver = new DriverResult();
                 driver.CarIdx = carIdx;
 
                 driver.UserID = userId;
@@ -383,8 +379,7 @@ namespace BrineRa.Simulator
         }
         private void Clear()
         {
-            var evbenorSessionInfo = this;
-            ObjectUtil.ResetProperties(evbenorSessionInfo);
+            ObjectUtil.ResetProperties(this);
 
             this.CurrentSession = null;
 
@@ -518,8 +513,7 @@ namespace BrineRa.Simulator
                     // create the instance, unless another thread did while this one waited for the lock
                     if (_instance == null)
                     {
-                        EvbenorSessionInfo session = new EvbenorSessionInfo();
-                        EvbenorSessionInfo old = System.Threading.Interlocked.Exchange(ref _instance, session);
+                        System.Threading.Interlocked.Exchange(ref _instance, new EvbenorSessionInfo());
 
                         // reset the new instance
                         _instance.Clear();
