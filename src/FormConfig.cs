@@ -163,7 +163,7 @@ namespace BrineRa
                 if (string.IsNullOrEmpty(f.DeviceName)) return;
 
                 // Unticked "update": an already saved device keeps its button.
-                if (f.UpdateDevice || !LiteDbManager.ExitsDevice(f.DeviceName))
+                if (f.UpdateDevice || !LiteDbManager.DeviceExists(f.DeviceName))
                 {
                     LiteDbManager.AddDevice(f.DeviceName, f.DeviceFriedlyName, f.Button, f.IsKeyBoard);
                     this.SetDevice(f.DeviceName, f.DeviceFriedlyName, f.IsKeyBoard, f.Button);
@@ -185,7 +185,7 @@ namespace BrineRa
                 f.ShowDialog(this);
             }
 
-            if (!string.IsNullOrEmpty(this.DeviceName) && !LiteDbManager.ExitsDevice(this.DeviceName))
+            if (!string.IsNullOrEmpty(this.DeviceName) && !LiteDbManager.DeviceExists(this.DeviceName))
             {
                 this.SetDevice(null, null, false, -1);
                 this.ShowDevice();

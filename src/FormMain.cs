@@ -387,19 +387,19 @@ namespace BrineRa
                         if (_voiceRecognitionActivated)
                         {
                             VoiceRecognitionManager.StartRecognition();
-                            CommandManager.ProcessVoiceCommand("VOICE_RECOGNITION_ENABLED");
+                            CommandManager.ProcessVoiceCommand(CommandManager.VOICE_RECOGNITION_ENABLED);
                         }
                         else
                         {
                             VoiceRecognitionManager.StopRecognition();
-                            CommandManager.ProcessVoiceCommand("VOICE_RECOGNITION_DISABLED");
+                            CommandManager.ProcessVoiceCommand(CommandManager.VOICE_RECOGNITION_DISABLED);
                         }
                     }
                 }
             }
 
             // Process joystick button state if this command defined.
-            CommandManager.ProcessVoiceCommand(arg2.Guid, arg2.ChangedButtons);
+            CommandManager.ProcessButtonCommands(arg2.Guid, arg2.ChangedButtons);
         }
 
         /// <summary>

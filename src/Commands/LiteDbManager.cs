@@ -33,7 +33,7 @@ namespace BrineRa.Commands {
             }
         }
 
-        public static Boolean ExitsDevice(string name) {
+        public static Boolean DeviceExists(string name) {
             using (var db = new LiteDatabase(databasePath)) {
                 var deviceCollection = db.GetCollection<DeviceInfo>("deviceList");
                 Expression<Func<DeviceInfo, bool>> query = (x => x.Name == name);
@@ -99,7 +99,7 @@ namespace BrineRa.Commands {
             }
         }
 
-        public static void InitialiceConfig(List<ConfigInfo> configList) {
+        public static void InitializeConfig(List<ConfigInfo> configList) {
             using (var db = new LiteDatabase(databasePath)) {
                 var configCollection = db.GetCollection<ConfigInfo>("configList");
                 foreach(var ci in configList) {
@@ -320,14 +320,14 @@ namespace BrineRa.Commands {
         public static void SaveConfig(List<ConfigInfo> configList) {
             using (var db = new LiteDatabase(databasePath)) {
                 var configCollection = db.GetCollection<ConfigInfo>("configList");
-                foreach (ConfigInfo cI in configList) {
-                    Expression<Func<ConfigInfo, bool>> query = (x => x.Name == cI.Name);
-                    ConfigInfo ConfigInfo = configCollection.FindOne(query);
-                    if (ConfigInfo == null) {
-                        configCollection.Insert(new ConfigInfo { Name = cI.Name, Value = cI.Value.ToString() });
+                foreach (ConfigInfo config in configList) {
+                    Expression<Func<ConfigInfo, bool>> query = (x => x.Name == config.Name);
+                    ConfigInfo stored = configCollection.FindOne(query);
+                    if (stored == null) {
+                        configCollection.Insert(new ConfigInfo { Name = config.Name, Value = config.Value.ToString() });
                     } else {
-                        ConfigInfo.Value = cI.Value;
-                        configCollection.Update(ConfigInfo);
+                        stored.Value = config.Value;
+                        configCollection.Update(stored);
                     }
                 }
             }
@@ -352,8 +352,7 @@ namespace BrineRa.Commands {
             using (var db = new LiteDatabase(databasePath)) {
                 var averageLapInfoCollection = db.GetCollection<AverageLapInfo>("averageLapInfoCollection");
                 Expression<Func<AverageLapInfo, bool>> query = (x => x.CarName == carName && x.TrackName == trackName);
-                AverageLapInfo averageLapInfo = averageLapInfoCollection.FindOne(query);
-                return averageLapInfo;
+                return averageLapInfoCollection.FindOne(query);
             }
         }
     }

@@ -279,11 +279,10 @@ namespace BrineRa.Helpers
             return text.Replace(StringLookup.Get(19878), string.Empty);
         }
 
-        public static bool IsNumeric(object Expression)
+        public static bool IsNumeric(object value)
         {
             double retNum;
-            bool isNum = double.TryParse(Convert.ToString(Expression), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo, out retNum);
-            return isNum;
+            return double.TryParse(Convert.ToString(value), System.Globalization.NumberStyles.Any, System.Globalization.NumberFormatInfo.InvariantInfo, out retNum);
         }
 
         private static bool ProcessKillStart(string process)

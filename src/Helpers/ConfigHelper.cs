@@ -62,7 +62,7 @@ namespace BrineRa.Helpers
         private static System.Configuration.Configuration _configuration;
 
         [DllImport("kernel32.dll", EntryPoint = "MoveFileEx", CharSet = CharSet.Unicode, SetLastError = true)]
-        internal static extern bool MoveFileEx(string p0, string p1, OptionFlags flags);
+        internal static extern bool MoveFileEx(string existingFileName, string newFileName, OptionFlags flags);
 
         static ConfigHelper()
         {
@@ -145,7 +145,7 @@ namespace BrineRa.Helpers
             SetNoOverride(GridGoInCarWarningStr, true);
             SetNoOverride(GridFuelWarningStr, true);
 
-            LiteDbManager.InitialiceConfig(_configs);
+            LiteDbManager.InitializeConfig(_configs);
 
             _configs = LiteDbManager.GetConfig();
         }

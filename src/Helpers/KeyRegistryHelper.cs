@@ -32,7 +32,7 @@ namespace BrineRa.Helpers
                             td.Triggers.Add(new LogonTrigger());
 
                             // Create an action that launches this application whenever the trigger fires
-                            td.Actions.Add(Application.ExecutablePath.ToString(), "background", null);
+                            td.Actions.Add(Application.ExecutablePath, "background", null);
 
                             // Set the task to run with highest privileges
                             td.Principal.RunLevel = TaskRunLevel.Highest;

@@ -108,7 +108,7 @@ namespace BrineRa.Managers
             _actionList = new List<string>() { NO_AUTOMATIC_FUEL, AUTOMATIC_FUEL, REPEAT, NEW_LAP_EVENT_ENABLED, NEW_LAP_EVENT_DISABLED, LAP_TIME_EVENT_ENABLED, LAP_TIME_EVENT_DISABLED, SCREENSHOT };
             _pitboxList = new List<string>() { CHANGE_TIRES, NO_CHANGE_TIRES, LOAD_FUEL, LOAD_FUEL_TO, ONLY_REPAIR, HIGHER_TIRES_PRESSURE, LOWER_TIRES_PRESSURE, PITBOX_STRATEGY_CLEAR };
 
-            string rootJsonFile = Path.Combine(Application.StartupPath, "Commands.json");
+            string rootJsonFile = Path.Combine(Application.StartupPath, JSON_FILE);
 
             _filePath = Path.Combine(DOCUMENTS_PATH, JSON_FILE);
 
@@ -142,7 +142,7 @@ namespace BrineRa.Managers
                     _commands.Clear();
                     _commands = JsonConvert.DeserializeObject<List<CommandData>>(File.ReadAllText(_filePath));
 
-                    LoadCommansVersion();
+                    LoadCommandsVersion();
                     CheckFixedCommands();
 
                     loadDefaults = false;
@@ -158,25 +158,25 @@ namespace BrineRa.Managers
                 if (Language.IsSpanish)
                 {
                     LoadCommandsES();
-                    LoadCommansVersion();
+                    LoadCommandsVersion();
                     CheckFixedCommands();
                 }
                 else if (Language.IsGerman)
                 {
                     LoadCommandsDE();
-                    LoadCommansVersion();
+                    LoadCommandsVersion();
                     CheckFixedCommands();
                 }
                 else
                 {
                     LoadCommandsEN();
-                    LoadCommansVersion();
+                    LoadCommandsVersion();
                     CheckFixedCommands();
                 }
             }
         }
 
-        private static void LoadCommansVersion()
+        private static void LoadCommandsVersion()
         {
             if (Language.IsSpanish)
             {
@@ -364,18 +364,18 @@ namespace BrineRa.Managers
 
             if (CommandHelper.IsNumeric(commandText))
             {
-                var chains = 0;
+                var fuelAmount = 0;
 
-                if (Int32.TryParse(commandText, out chains))
+                if (Int32.TryParse(commandText, out fuelAmount))
                 {
                     if (CommandHelper.FuelCommand)
                     {
-                        CommandHelper.LoadFuel(chains);
+                        CommandHelper.LoadFuel(fuelAmount);
                     }
 
                     if (CommandHelper.FuelToCommand)
                     {
-                        CommandHelper.LoadFuelTo(chains);
+                        CommandHelper.LoadFuelTo(fuelAmount);
                     }
                 }
             }
@@ -390,7 +390,7 @@ namespace BrineRa.Managers
             return _commands.Where(x => x.DeviceGuid != Guid.Empty).GroupBy(x => x.DeviceGuid).Select(x => x.Key).ToList();
         }
 
-        public static void ProcessVoiceCommand(Guid deviceGuid, IEnumerable<int> buttons)
+        public static void ProcessButtonCommands(Guid deviceGuid, IEnumerable<int> buttons)
         {
             var commands = _commands.Where(x => x.DeviceGuid == deviceGuid && buttons.Contains(x.DeviceButton));
             if (commands != null && commands.Any())

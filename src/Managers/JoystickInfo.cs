@@ -42,13 +42,13 @@ namespace BrineRa.Managers
         {
             Array.Clear(avoidButtons, 0, avoidButtons.Length);
 
-            int z = 0;
+            int pressedCount = 0;
             for (var i = 0; i < stateValues.Length; i++)
             {
                 if (stateValues[i])
                 {
-                    avoidButtons[z] = i + 1;
-                    z++;
+                    avoidButtons[pressedCount] = i + 1;
+                    pressedCount++;
                 }
             }
 
@@ -96,13 +96,13 @@ namespace BrineRa.Managers
             Array.Clear(this.buttonsCurrent, 0, this.buttonsCurrent.Length);
 
             //take them to the left
-            int z = 0;
+            int pressedCount = 0;
             for (var i = 0; i < stateValues.Length; i++)
             {
                 if (stateValues[i])
                 {
-                    this.buttonsCurrent[z] = i + 1;
-                    z++;
+                    this.buttonsCurrent[pressedCount] = i + 1;
+                    pressedCount++;
                 }
             }
 

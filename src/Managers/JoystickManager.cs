@@ -455,8 +455,6 @@ namespace BrineRa.Managers
             // http://stackoverflow.com/questions/16527777/thread-is-running-but-does-not-execute?answertab=active#tab-top
             var thread = new Thread(delegate ()
             {
-                var dt = DateTime.Now;
-
                 Thread.CurrentThread.IsBackground=true;
 
                 try

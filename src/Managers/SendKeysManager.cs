@@ -84,7 +84,7 @@ namespace BrineRa.Managers
                 else if (key >= Keys.A && key <= Keys.Z)
                     pressed.Add(part.ToLowerInvariant());
                 else if (key >= Keys.D0 && key <= Keys.D9)
-                    pressed.Add(((int)(key - Keys.D0)).ToString());
+                    pressed.Add((key - Keys.D0).ToString());
                 else if (key >= Keys.F1 && key <= Keys.F16)
                     pressed.Add("{" + key + "}");
                 else if (_namedKeys.ContainsKey(key))

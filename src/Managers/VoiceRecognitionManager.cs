@@ -250,10 +250,10 @@ namespace BrineRa.Managers
             var dst = new byte[lengthSamples * 2];
             for (var i = 0; i < lengthSamples; i++)
             {
-                var sign = (short)(src[i] * 32767);
+                var sample = (short)(src[i] * 32767);
                 var index = i + i;
-                dst[index + 0] = (byte)((sign >> 0) & 0xFF);
-                dst[index + 1] = (byte)((sign >> 8) & 0xFF);
+                dst[index + 0] = (byte)((sample >> 0) & 0xFF);
+                dst[index + 1] = (byte)((sample >> 8) & 0xFF);
             }
 
             return dst;
@@ -331,7 +331,7 @@ namespace BrineRa.Managers
             {
                 if (SpeechRecognitionEngine.InstalledRecognizers().Any().Equals(false))
                 {
-                    var d = MessageBox.Show("iRacing Fuel could not find any speech recognizers.\r\n A speech recognizer is necessary to use the voice control features.\r\n You can use native Windows speech recognition in Windows Vista and above, download the Microsoft SpeechRecognition API SDK, or use any other compatible speech recognizer.");
+                    MessageBox.Show("iRacing Fuel could not find any speech recognizers.\r\n A speech recognizer is necessary to use the voice control features.\r\n You can use native Windows speech recognition in Windows Vista and above, download the Microsoft SpeechRecognition API SDK, or use any other compatible speech recognizer.");
                     return null;
                 }
 
