@@ -36,7 +36,7 @@ namespace BrineRa
         /// </summary>
         public string DeviceName { get; set; }
 
-        public string DeviceFriedlyName { get; set; }
+        public string DeviceFriendlyName { get; set; }
 
         public bool DeviceIsKeyBoard { get; set; }
 
@@ -101,7 +101,7 @@ namespace BrineRa
         private void SetDevice(string name, string friendlyName, bool isKeyboard, int button)
         {
             this.DeviceName = name;
-            this.DeviceFriedlyName = friendlyName;
+            this.DeviceFriendlyName = friendlyName;
             this.DeviceIsKeyBoard = isKeyboard;
             this.DeviceButton = button;
         }
@@ -110,7 +110,7 @@ namespace BrineRa
         {
             this.labelDevice.Text = string.IsNullOrEmpty(this.DeviceName) || this.DeviceButton == -1
                 ? "[No Device Configured]"
-                : this.DeviceFriedlyName + ": " + (this.DeviceIsKeyBoard ? "Key " + (Key)this.DeviceButton : "Button " + this.DeviceButton);
+                : this.DeviceFriendlyName + ": " + (this.DeviceIsKeyBoard ? "Key " + (Key)this.DeviceButton : "Button " + this.DeviceButton);
         }
 
         private void buttonOk_Click(object sender, EventArgs e)
@@ -165,8 +165,8 @@ namespace BrineRa
                 // Unticked "update": an already saved device keeps its button.
                 if (f.UpdateDevice || !LiteDbManager.DeviceExists(f.DeviceName))
                 {
-                    LiteDbManager.AddDevice(f.DeviceName, f.DeviceFriedlyName, f.Button, f.IsKeyBoard);
-                    this.SetDevice(f.DeviceName, f.DeviceFriedlyName, f.IsKeyBoard, f.Button);
+                    LiteDbManager.AddDevice(f.DeviceName, f.DeviceFriendlyName, f.Button, f.IsKeyBoard);
+                    this.SetDevice(f.DeviceName, f.DeviceFriendlyName, f.IsKeyBoard, f.Button);
                     this.ShowDevice();
                 }
                 else

@@ -87,7 +87,7 @@ namespace BrineRa
             return true;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnSave_Click(object sender, EventArgs e)
         {
             if (!ValidateData())
                 return;
@@ -113,7 +113,7 @@ namespace BrineRa
             _device = new CommandData { DeviceGuid = CommandData.DeviceGuid, DeviceName = CommandData.DeviceName, DeviceIsKeyboard = CommandData.DeviceIsKeyboard, DeviceButton = CommandData.DeviceButton };
         }
 
-        private void Cancel_Click(object sender, EventArgs e)
+        private void btnCancel_Click(object sender, EventArgs e)
         {
             // Cancel: the device button as it was.
             CommandData.DeviceGuid = _device.DeviceGuid;
@@ -205,18 +205,17 @@ namespace BrineRa
         {
             using (FormCapture capture = new FormCapture())
             {
-                FormCapture formFuelCalculator = capture;
-                formFuelCalculator.SetCheckDuplicates(CommandData.DeviceGuid,
-                                                      CommandData.DeviceButton);
+                capture.SetCheckDuplicates(CommandData.DeviceGuid,
+                                           CommandData.DeviceButton);
 
-                var _ = formFuelCalculator.ShowDialog();
-                if (formFuelCalculator.Button != -1 && formFuelCalculator.JoystickInfo != null)
+                capture.ShowDialog();
+                if (capture.Button != -1 && capture.JoystickInfo != null)
                 {
-                    this.CommandData.DeviceGuid = formFuelCalculator.JoystickInfo.Guid;
-                    this.CommandData.DeviceName = formFuelCalculator.JoystickInfo.DeviceName;
-                    this.CommandData.DeviceIsKeyboard = formFuelCalculator.JoystickInfo.DeviceType == SharpDX.DirectInput.DeviceType.Keyboard;
+                    this.CommandData.DeviceGuid = capture.JoystickInfo.Guid;
+                    this.CommandData.DeviceName = capture.JoystickInfo.DeviceName;
+                    this.CommandData.DeviceIsKeyboard = capture.JoystickInfo.DeviceType == SharpDX.DirectInput.DeviceType.Keyboard;
 
-                    this.CommandData.DeviceButton = formFuelCalculator.Button;
+                    this.CommandData.DeviceButton = capture.Button;
 
                     tbJoystickInfo.Text = CommandData.GetDeviceInfo();
                 }
@@ -296,14 +295,14 @@ namespace BrineRa
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.UseVisualStyleBackColor = true;
-            this.btnCancel.Click += new System.EventHandler(this.Cancel_Click);
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
             // 
             // btnSave
             // 
             resources.ApplyResources(this.btnSave, "btnSave");
             this.btnSave.Name = "btnSave";
             this.btnSave.UseVisualStyleBackColor = true;
-            this.btnSave.Click += new System.EventHandler(this.button1_Click);
+            this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
             // 
             // cbShowMessage
             // 

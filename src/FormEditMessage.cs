@@ -122,7 +122,7 @@ namespace BrineRa
             return true;
         }
 
-        private void button2_Click(object sender, EventArgs e)
+        private void btnSave_Click(object sender, EventArgs e)
         {
             if (!ValidateData()) return;
 
@@ -139,7 +139,7 @@ namespace BrineRa
             this.DialogResult = DialogResult.OK;
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnCancel_Click(object sender, EventArgs e)
         {
             // Cancel: the device button as it was.
             CommandData.DeviceGuid = _device.DeviceGuid;
@@ -160,19 +160,18 @@ namespace BrineRa
         {
             using (FormCapture capture = new FormCapture())
             {
-                FormCapture formFuelCalculator = capture;
-                formFuelCalculator.SetCheckDuplicates(CommandData.DeviceGuid,
-                                                      CommandData.DeviceButton);
+                capture.SetCheckDuplicates(CommandData.DeviceGuid,
+                                           CommandData.DeviceButton);
 
-                var _ = formFuelCalculator.ShowDialog();
-                if (formFuelCalculator.Button != -1 && formFuelCalculator.JoystickInfo != null)
+                capture.ShowDialog();
+                if (capture.Button != -1 && capture.JoystickInfo != null)
                 {
-                    this.CommandData.DeviceGuid = formFuelCalculator.JoystickInfo.Guid;
+                    this.CommandData.DeviceGuid = capture.JoystickInfo.Guid;
 
-                    this.CommandData.DeviceName = formFuelCalculator.JoystickInfo.DeviceName;
-                    this.CommandData.DeviceIsKeyboard = formFuelCalculator.JoystickInfo.DeviceType == SharpDX.DirectInput.DeviceType.Keyboard;
+                    this.CommandData.DeviceName = capture.JoystickInfo.DeviceName;
+                    this.CommandData.DeviceIsKeyboard = capture.JoystickInfo.DeviceType == SharpDX.DirectInput.DeviceType.Keyboard;
                                         
-                    this.CommandData.DeviceButton = formFuelCalculator.Button;
+                    this.CommandData.DeviceButton = capture.Button;
                     
                     tbJoystickInfo.Text = CommandData.GetDeviceInfo();
                 }
@@ -272,7 +271,7 @@ namespace BrineRa
             resources.ApplyResources(this.btnSave, "btnSave");
             this.btnSave.Name = "btnSave";
             this.btnSave.UseVisualStyleBackColor = true;
-            this.btnSave.Click += new System.EventHandler(this.button2_Click);
+            this.btnSave.Click += new System.EventHandler(this.btnSave_Click);
             // 
             // btnCancel
             // 
@@ -280,7 +279,7 @@ namespace BrineRa
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.UseVisualStyleBackColor = true;
-            this.btnCancel.Click += new System.EventHandler(this.button1_Click);
+            this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
             // 
             // btTest
             // 

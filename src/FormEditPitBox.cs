@@ -109,7 +109,7 @@ namespace BrineRa
         /// <summary>
         /// Saves the Form values to the CommandData class and closes it.
         /// </summary>
-        private void btnOKBtn_Click(object sender, EventArgs e)
+        private void btnOK_Click(object sender, EventArgs e)
         {
             if(string.IsNullOrEmpty(txtCommand.Text))
             {
@@ -131,7 +131,7 @@ namespace BrineRa
         /// <summary>
         /// Closes the Form.
         /// </summary>
-        private void btnCBtn_Click(object sender, EventArgs e)
+        private void btnCancel_Click(object sender, EventArgs e)
         {
             // Cancel: the device button as it was.
             this.CommandData.DeviceGuid = this.device.DeviceGuid;
@@ -153,13 +153,10 @@ namespace BrineRa
         {
             using (FormCapture fc = new FormCapture())
             {
-                Guid duplicateGuid = this.CommandData.DeviceGuid;
-                int duplicateButton = this.CommandData.DeviceButton;
-                fc.SetCheckDuplicates(duplicateGuid, duplicateButton);
+                fc.SetCheckDuplicates(this.CommandData.DeviceGuid, this.CommandData.DeviceButton);
                 fc.ShowDialog();
 
-                JoystickInfo capture = fc.JoystickInfo;
-                if (capture == null || fc.Button == -1)
+                if (fc.JoystickInfo == null || fc.Button == -1)
                     return;
 
                 this.CommandData.DeviceGuid = fc.JoystickInfo.Guid;
@@ -232,7 +229,7 @@ namespace BrineRa
             resources.ApplyResources(this.btnOK, "btnOK");
             this.btnOK.Name = "btnOK";
             this.btnOK.UseVisualStyleBackColor = true;
-            this.btnOK.Click += new EventHandler(this.btnOKBtn_Click);
+            this.btnOK.Click += new EventHandler(this.btnOK_Click);
             // 
             // btnCancel
             // 
@@ -240,7 +237,7 @@ namespace BrineRa
             resources.ApplyResources(this.btnCancel, "btnCancel");
             this.btnCancel.Name = "btnCancel";
             this.btnCancel.UseVisualStyleBackColor = true;
-            this.btnCancel.Click += new EventHandler(this.btnCBtn_Click);
+            this.btnCancel.Click += new EventHandler(this.btnCancel_Click);
             // 
             // btnTest
             // 

@@ -136,7 +136,7 @@ namespace BrineRa
 			this.Name = "FormEditProcess";
 			this.ShowIcon = false;
 			this.ShowInTaskbar = false;
-			this.Load += new System.EventHandler(this.FormCapture_Load);
+			this.Load += new System.EventHandler(this.FormEditProcess_Load);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}

@@ -24,7 +24,7 @@ namespace BrineRa
 			};
 		}
 
-		private bool Validate()
+		private bool ValidateData()
 		{
 			if (string.IsNullOrEmpty(txtCommand.Text))
 			{
@@ -57,7 +57,7 @@ namespace BrineRa
 			return string.Empty;
 		}
 
-		private void FormCapture_Load(object sender, EventArgs e)
+		private void FormEditProcess_Load(object sender, EventArgs e)
 		{
 			cbAction.Items.Clear();
 			cbAction.Items.Add(LanguageHelper.ShortPress);
@@ -76,7 +76,7 @@ namespace BrineRa
 
 		private void btOk_Click(object sender, EventArgs e)
 		{
-			if (!Validate())
+			if (!ValidateData())
 			{
 				return;
 			}

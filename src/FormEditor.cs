@@ -58,11 +58,11 @@ namespace BrineRa
 
         private void LoadCommands()
         {
-            var col0 = lv_commands.Columns.Add(StringLookup.Get(27709));
-            var col1 = lv_commands.Columns.Add(StringLookup.Get(27701));
-            var col2 = lv_commands.Columns.Add(StringLookup.Get(27683));
-            var col3 = lv_commands.Columns.Add(StringLookup.Get(27672));
-            var col4 = lv_commands.Columns.Add(StringLookup.Get(27679));
+            lv_commands.Columns.Add(StringLookup.Get(27709));
+            lv_commands.Columns.Add(StringLookup.Get(27701));
+            lv_commands.Columns.Add(StringLookup.Get(27683));
+            lv_commands.Columns.Add(StringLookup.Get(27672));
+            lv_commands.Columns.Add(StringLookup.Get(27679));
             lv_commands.View = View.Details;
             lv_commands.MultiSelect = false;
             lv_commands.FullRowSelect = true;
@@ -78,16 +78,16 @@ namespace BrineRa
                 .ThenBy(c => c.Command))
                 AddCommandRow(commandData);
 
-            SetColumnWidthAlt();
+            AutoSizeColumns();
         }
 
         private void AddCommandRow(CommandData commandData, bool insert = false)
         {
             var listViewItem = new ListViewItem(commandData.Command);
-            var subItemDeviceInfo = listViewItem.SubItems.Add(commandData.GetDeviceInfo());
-            var subItemType = listViewItem.SubItems.Add(commandData.Type.ToString());
-            var subItemAction = listViewItem.SubItems.Add(commandData.Action);
-            var subItemCommand = listViewItem.SubItems.Add(commandData.Message);
+            listViewItem.SubItems.Add(commandData.GetDeviceInfo());
+            listViewItem.SubItems.Add(commandData.Type.ToString());
+            listViewItem.SubItems.Add(commandData.Action);
+            listViewItem.SubItems.Add(commandData.Message);
             listViewItem.Tag = commandData;
 
             if (insert)
@@ -114,7 +114,7 @@ namespace BrineRa
                 lv_commands.Items.Add(listViewItem);
         }
 
-        private void SetColumnWidthAlt()
+        private void AutoSizeColumns()
         {
             foreach (ColumnHeader column in lv_commands.Columns)
                 column.Width = -2;
@@ -180,9 +180,7 @@ namespace BrineRa
             {
                 if (selected != null)
                     f.CommandData = (selected.Tag as CommandData);
-                var rc = f.ShowDialog();
-
-                switch (rc)
+                switch (f.ShowDialog())
                 {
                     case DialogResult.OK:
                         if (selected != null)
@@ -203,7 +201,7 @@ namespace BrineRa
                         else if (CheckForDuplicateCommands(f.CommandData.Command))
                             AddCommandRow(f.CommandData, true);
 
-                        SetColumnWidthAlt();
+                        AutoSizeColumns();
                         break;
                 }
             }
@@ -220,7 +218,7 @@ namespace BrineRa
                 {
                     selected.SubItems[4].Text = f.ConstantValue;
                     (selected.Tag as CommandData).Message = f.ConstantValue;
-                    SetColumnWidthAlt();
+                    AutoSizeColumns();
                 }
             }
         }
@@ -236,7 +234,7 @@ namespace BrineRa
                 {
                     selected.SubItems[4].Text = f.EventMessage;
                     (selected.Tag as CommandData).Message = f.EventMessage;
-                    SetColumnWidthAlt();
+                    AutoSizeColumns();
                 }
             }
         }
@@ -256,7 +254,7 @@ namespace BrineRa
                             selected.SubItems[4].Text = f.CommandData.Message;
                             ((CommandData)selected.Tag).Message = f.CommandData.Message;
                             ((CommandData)selected.Tag).Command = f.CommandData.Command;
-                            SetColumnWidthAlt();
+                            AutoSizeColumns();
                             break;
                     }
                 }
@@ -273,7 +271,7 @@ namespace BrineRa
                         selected.SubItems[4].Text = f.CommandData.Message;
                         ((CommandData)selected.Tag).Message = f.CommandData.Message;
                         ((CommandData)selected.Tag).Command = f.CommandData.Command;
-                        SetColumnWidthAlt();
+                        AutoSizeColumns();
                     }
                 }
             }
@@ -293,7 +291,7 @@ namespace BrineRa
                         selected.SubItems[4].Text = f.CommandData.Message;
                         ((CommandData)selected.Tag).Message = f.CommandData.Message;
                         ((CommandData)selected.Tag).Command = f.CommandData.Command;
-                        SetColumnWidthAlt();
+                        AutoSizeColumns();
                         break;
                 }
             }
@@ -321,7 +319,7 @@ namespace BrineRa
                         else if (CheckForDuplicateCommands(f.CommandData.Command))
                             AddCommandRow(f.CommandData, true);
 
-                        SetColumnWidthAlt();
+                        AutoSizeColumns();
                         break;
                 }
             }
@@ -358,7 +356,7 @@ namespace BrineRa
                         else if (CheckForDuplicateCommands(f.CommandData.Command))
                             AddCommandRow(f.CommandData, true);
 
-                        SetColumnWidthAlt();
+                        AutoSizeColumns();
                         break;
                 }
             }
@@ -404,7 +402,7 @@ namespace BrineRa
                     if (MessageBox.Show(StringLookup.Get(27745) + Environment.NewLine + Environment.NewLine + ((CommandData)selected.Tag).ToString(), Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                     {
                         lv_commands.Items.Remove(selected);
-                        SetColumnWidthAlt();
+                        AutoSizeColumns();
                     }
                     break;
                 default:
@@ -475,7 +473,7 @@ namespace BrineRa
                     if (CheckForDuplicateCommands(f.CommandData.Command))
                         AddCommandRow(f.CommandData, true);
 
-                    SetColumnWidthAlt();
+                    AutoSizeColumns();
                 }
             }
         }

@@ -34,11 +34,11 @@ namespace BrineRa
             lvwDevices.Columns.Add("Name");
             lvwDevices.Columns.Add("Acitve");
             
-            foreach (DeviceInfo capture in LiteDbManager.GetDevices().OrderBy(x => x.Name))
+            foreach (DeviceInfo device in LiteDbManager.GetDevices().OrderBy(x => x.Name))
             {
-                var item = new ListViewItem(capture.FriendlyName);
-                item.SubItems.Add(capture.isKeyboard ? ((SharpDX.DirectInput.Key)capture.Button).ToString() : capture.Button.ToString());
-                item.Tag = capture.Id;
+                var item = new ListViewItem(device.FriendlyName);
+                item.SubItems.Add(device.isKeyboard ? ((SharpDX.DirectInput.Key)device.Button).ToString() : device.Button.ToString());
+                item.Tag = device.Id;
                 lvwDevices.Items.Add(item);
             }
 

@@ -552,7 +552,7 @@ namespace BrineRa
             resources.ApplyResources(this.buttonLog, "buttonLog");
             this.buttonLog.Name = "buttonLog";
             this.buttonLog.UseVisualStyleBackColor = true;
-            this.buttonLog.Click += new System.EventHandler(this.button1_Click);
+            this.buttonLog.Click += new System.EventHandler(this.buttonLog_Click);
             // 
             // pictureBox1
             // 

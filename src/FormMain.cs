@@ -128,8 +128,8 @@ namespace BrineRa
                 CheckForUpdate();
             }
 
-            Text = "EVBENOR iRacing Fuel Calculator - Version: " + ApplicacionVersion();
-            lblVersion.Text = @"V" + ApplicacionVersion();
+            Text = "EVBENOR iRacing Fuel Calculator - Version: " + ApplicationVersion();
+            lblVersion.Text = @"V" + ApplicationVersion();
 
             base.SetVisibleCore(value);
         }
@@ -262,16 +262,15 @@ namespace BrineRa
         {
             _button = -1;
             _deviceName = null;
-            var ddd = LiteDbManager.GetDevices();
-            var query = ddd.Any(x => x.Name.StartsWith(@"\")); ;
-            if (query)
+            var savedDevices = LiteDbManager.GetDevices();
+            if (savedDevices.Any(x => x.Name.StartsWith(@"\")))
             {
-                foreach (var deviceInfo in ddd.Where(x => x.Name.StartsWith(@"\")))
+                foreach (var deviceInfo in savedDevices.Where(x => x.Name.StartsWith(@"\")))
                 {
                     LiteDbManager.DeleteDevice(deviceInfo.Id);
                 }
 
-                ddd = LiteDbManager.GetDevices();
+                savedDevices = LiteDbManager.GetDevices();
             }
 
             // Initialize joystick manager object.
@@ -295,7 +294,7 @@ namespace BrineRa
                 // Attach device.
                 _joystickManager.AttachDevices(deviceGuids);
 
-                if (ddd.Count == 0)
+                if (savedDevices.Count == 0)
                 {
                     ShowVoiceRecognitionEnabled(true);
                     VoiceRecognitionManager.StartRecognition();
@@ -307,7 +306,7 @@ namespace BrineRa
                     ShowVoiceRecognitionEnabled(false);
 
                     var joystickDevices = _joystickManager.GetDevices();
-                    var deviceConfigInfo = ddd.FirstOrDefault(x => joystickDevices.Any(y => y.Guid.ToString() == x.Name));
+                    var deviceConfigInfo = savedDevices.FirstOrDefault(x => joystickDevices.Any(y => y.Guid.ToString() == x.Name));
                     if (deviceConfigInfo != null)
                     {
                         // Get device guid, button and name.
@@ -354,16 +353,16 @@ namespace BrineRa
                 ShowVoiceRecognitionEnabled(false);
             }
 
-            UpdateJoystickConnected(ddd == null || ddd.Count == 0);
+            UpdateJoystickConnected(savedDevices == null || savedDevices.Count == 0);
         }
 
-        private void _joystickManager_ButtonChangeState(object arg1, JoystickInfo arg2)
+        private void _joystickManager_ButtonChangeState(object sender, JoystickInfo joystickInfo)
         {
             if (_noMicrophone) return;
 
-            if (arg2.Guid == _deviceGuid)
+            if (joystickInfo.Guid == _deviceGuid)
             {
-                if (arg2.IsButtonPressed(_button))
+                if (joystickInfo.IsButtonPressed(_button))
                 {
                     if (!_vrToggleButton)
                     {
@@ -372,7 +371,7 @@ namespace BrineRa
                         else VoiceRecognitionManager.StopRecognition();
                     }
                 }
-                else if (arg2.IsButtonReleased(_button))
+                else if (joystickInfo.IsButtonReleased(_button))
                 {
                     if (!_vrToggleButton)
                     {
@@ -399,7 +398,7 @@ namespace BrineRa
             }
 
             // Process joystick button state if this command defined.
-            CommandManager.ProcessButtonCommands(arg2.Guid, arg2.ChangedButtons);
+            CommandManager.ProcessButtonCommands(joystickInfo.Guid, joystickInfo.ChangedButtons);
         }
 
         /// <summary>
@@ -500,11 +499,10 @@ namespace BrineRa
             }
         }
 
-        private string ApplicacionVersion()
+        private string ApplicationVersion()
         {
-            string productVersion = Application.ProductVersion;
-            var d = productVersion.Split('.');
-            return d[0] + "." + d[1] + "." + d[2];
+            var parts = Application.ProductVersion.Split('.');
+            return parts[0] + "." + parts[1] + "." + parts[2];
         }
 
         private void FormMain_FormClosing(object sender, FormClosingEventArgs e)
@@ -540,7 +538,7 @@ namespace BrineRa
                     if (joystickInfo != null)
                     {
                         configForm.DeviceName = _deviceGuid.ToString();
-                        configForm.DeviceFriedlyName = joystickInfo.DeviceName;
+                        configForm.DeviceFriendlyName = joystickInfo.DeviceName;
                         configForm.DeviceIsKeyBoard = joystickInfo.DeviceType == DeviceType.Keyboard;
                         configForm.DeviceButton = _button;
                     }
@@ -606,14 +604,14 @@ namespace BrineRa
         {
             if (!chkAlarm.Checked) return;
 
-            var hour = DateTime.Now.TimeOfDay;
+            var timeOfDay = DateTime.Now.TimeOfDay;
             if (_alarmSound)
             {
-                if (hour.Seconds == 10) _alarmSound = false;
+                if (timeOfDay.Seconds == 10) _alarmSound = false;
             }
-            else if (dtpAlarm.Value.Hour == hour.Hours)
+            else if (dtpAlarm.Value.Hour == timeOfDay.Hours)
             {
-                if (dtpAlarm.Value.Minute == hour.Minutes && hour.Seconds == 0)
+                if (dtpAlarm.Value.Minute == timeOfDay.Minutes && timeOfDay.Seconds == 0)
                 {
                     _alarmSound = true;
                     SoundPlayer simpleSound = new SoundPlayer(Resources.audio);
@@ -757,10 +755,10 @@ namespace BrineRa
 
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void buttonLog_Click(object sender, EventArgs e)
         {
-            var ftesting = new FormTesting();
-            ftesting.Show();
+            var formTesting = new FormTesting();
+            formTesting.Show();
         }
 
         private void FormMain_Load(object sender, EventArgs e)

@@ -8,7 +8,7 @@ namespace BrineRa
     {
         private JoystickManager joystickmgr;
         string deviceName;
-        string deviceFriedlyName;
+        string deviceFriendlyName;
         bool isKeyBoard;
         int button;
         bool updateDevice;
@@ -27,12 +27,12 @@ namespace BrineRa
         /// <summary>
         /// デバイス名
         /// </summary>
-        public string DeviceFriedlyName {
+        public string DeviceFriendlyName {
             get {
-                return deviceFriedlyName;
+                return deviceFriendlyName;
             }
             private set {
-                deviceFriedlyName = value;
+                deviceFriendlyName = value;
             }
         }
         /// <summary>
@@ -121,18 +121,18 @@ namespace BrineRa
         private void SelectedButton(JoystickInfo joystickInfo)
         {
 
-            using (var Form2 = new FormCapture())
+            using (var capture = new FormCapture())
             {
                 this.Opacity = 0;
-                Form2.JoystickInfo = joystickInfo;
-                var result = Form2.ShowDialog();
-                if (Form2.JoystickInfo != null
-                    && Form2.Button != -1)
+                capture.JoystickInfo = joystickInfo;
+                capture.ShowDialog();
+                if (capture.JoystickInfo != null
+                    && capture.Button != -1)
                 {
-                    this.DeviceName = Form2.JoystickInfo.Guid.ToString();
-                    this.DeviceFriedlyName = Form2.JoystickInfo.DeviceName;
-                    this.IsKeyBoard = Form2.JoystickInfo.DeviceType == DeviceType.Keyboard;
-                    this.Button = Form2.Button;
+                    this.DeviceName = capture.JoystickInfo.Guid.ToString();
+                    this.DeviceFriendlyName = capture.JoystickInfo.DeviceName;
+                    this.IsKeyBoard = capture.JoystickInfo.DeviceType == DeviceType.Keyboard;
+                    this.Button = capture.Button;
                 }
 
             }
@@ -162,8 +162,7 @@ namespace BrineRa
 
         private void FormSelectDevice_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
-            var work = this.joystickmgr;
-            if (work != null)
+            if (this.joystickmgr != null)
             {
                 this.joystickmgr.Dispose();
             }

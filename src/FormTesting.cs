@@ -194,25 +194,24 @@ namespace BrineRa
                 }
                 return;
             }
-            IEnumerable<NamedValue<string, object>> @enum = from p in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
+            IEnumerable<NamedValue<string, object>> properties = from p in target.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public)
                                                             orderby p.Name
                                                             select new NamedValue<string, object>(p.Name, p.GetValue(target, null));
 
             if (!string.IsNullOrEmpty(textBoxFilter.Text))
             {
-                @enum = @enum.Where((c) => c.Name.Contains(textBoxFilter.Text));
+                properties = properties.Where((c) => c.Name.Contains(textBoxFilter.Text));
             }
 
-            foreach (NamedValue<string, object> item2 in @enum)
+            foreach (NamedValue<string, object> property in properties)
             {
-                listBox.Items.Add(item2.Name + ": " + item2.Value);
+                listBox.Items.Add(property.Name + ": " + property.Value);
             }
         }
 
         private void UpdateLogForComboSelection(ComboBox comboBox, ListBox listBox)
         {
-            string selectedOption = comboBox.SelectedItem.ToString();
-            switch (selectedOption)
+            switch (comboBox.SelectedItem.ToString())
             {
                 case StringManager.RUNTIME:
                     GetLogFor(FuelCalcManager.iRacingData, listBox, true);
@@ -308,7 +307,7 @@ namespace BrineRa
 
                 if(EvbenorSessionInfo.Instance.CurrentSession != null)
                 {
-                    EvbenorSessionInfo.Instance.CurrentSession.User = EvbenorSessionInfo.Instance.CurrentSession.Results.FirstOrDefault((DriverResult c) => c.CarIdx == selectedDriverCarIdx);
+                    EvbenorSessionInfo.Instance.CurrentSession.User = EvbenorSessionInfo.Instance.CurrentSession.Results.FirstOrDefault(c => c.CarIdx == selectedDriverCarIdx);
                 }
             }
             else

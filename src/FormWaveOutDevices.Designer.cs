@@ -253,8 +253,8 @@ namespace BrineRa
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
             this.Name = "FormWaveOutDevices";
             this.ShowInTaskbar = false;
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormAudioOutputDevices_FormClosing);
-            this.Load += new System.EventHandler(this.FormAudioOutputDevices_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.FormWaveOutDevices_FormClosing);
+            this.Load += new System.EventHandler(this.FormWaveOutDevices_Load);
             this.grpOutput.ResumeLayout(false);
             this.grpOutput.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.trkRate)).EndInit();

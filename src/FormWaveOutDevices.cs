@@ -45,10 +45,10 @@ namespace BrineRa
         #endregion
 
         #region Methodss
-        private void FormAudioOutputDevices_Load(object sender, EventArgs e)
+        private void FormWaveOutDevices_Load(object sender, EventArgs e)
         {
             this.GetDevices();
-            this.SetVoices();
+            this.LoadRecognitionLanguages();
             this.rbnNone.Checked = String.IsNullOrEmpty(this.SelectedDeviceGuid);
             this.rbnSpecific.Checked = !this.rbnNone.Checked;
             this.cmbDevices.Enabled = !this.rbnNone.Checked;
@@ -76,13 +76,13 @@ namespace BrineRa
             if (!String.IsNullOrEmpty(voiceInId))
             {
                 VoiceRecognitionManager.SetInputDevice(voiceInId, true);
-                VoiceRecognitionManager.InputVolume += this.Volume;
+                VoiceRecognitionManager.InputVolume += this.VoiceRecognitionManager_InputVolume;
                 VoiceRecognitionManager.StartRecognition();
             }
 
         }
 
-        private void Volume(object sender, InputVolumeEventArgs e)
+        private void VoiceRecognitionManager_InputVolume(object sender, InputVolumeEventArgs e)
         {
             this.volumeMeter1.Amplitude = e.MaxSampleValue;
         }
@@ -122,11 +122,10 @@ namespace BrineRa
             }
 
             this.cmbVoicesInputDevices.Items.Clear(); 
-            var waveInCapabilities = VoiceRecognitionManager.InputAudioDevices;
-            foreach (var waveInCapability in waveInCapabilities)
+            foreach (var inputDevice in VoiceRecognitionManager.InputAudioDevices)
             {
-                this.cmbVoicesInputDevices.Items.Add(waveInCapability);
-                if (this.SelectedDeviceInId == waveInCapability.Id)
+                this.cmbVoicesInputDevices.Items.Add(inputDevice);
+                if (this.SelectedDeviceInId == inputDevice.Id)
                 {
                     this.cmbVoicesInputDevices.SelectedIndex = this.cmbVoicesInputDevices.Items.Count - 1;
                 }
@@ -138,12 +137,11 @@ namespace BrineRa
             }
         }
 
-        private void SetVoices()
+        private void LoadRecognitionLanguages()
         {
             this.cmbRecognitionLanguages.Items.Clear();
 
-            var lang =  VoiceRecognitionManager.GetLanguages();
-            foreach (var item in lang)
+            foreach (var item in VoiceRecognitionManager.GetLanguages())
             {
                 this.cmbRecognitionLanguages.Items.Add(item);
                 if (item.Name == this.VoiceLanguageSelected)
@@ -185,19 +183,12 @@ namespace BrineRa
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            string deviceGuid = GetSelectedDeviceIdOut();
-            int volume = this.trkVolume.Value;
-            int rate = this.trkRate.Value;
-            string voiceName = this.GetSelectedVoiceName();
-            string voiceLanguage = GetSelectedVoiceLanguage();
-            string selectedDeviceInId = GetSelectedDeviceIdIn();
-
-            this.SelectedDeviceGuid = deviceGuid;
-            this.VolumeSelected = volume;
-            this.RateSelected = rate;
-            this.VoiceNameSelected = voiceName;
-            this.VoiceLanguageSelected = voiceLanguage;
-            this.SelectedDeviceInId = selectedDeviceInId;
+            this.SelectedDeviceGuid = GetSelectedDeviceIdOut();
+            this.VolumeSelected = this.trkVolume.Value;
+            this.RateSelected = this.trkRate.Value;
+            this.VoiceNameSelected = this.GetSelectedVoiceName();
+            this.VoiceLanguageSelected = GetSelectedVoiceLanguage();
+            this.SelectedDeviceInId = GetSelectedDeviceIdIn();
             this.MinDb = this.trkMindB.Value;
         }
 
@@ -244,14 +235,11 @@ namespace BrineRa
 
         private void btnTestSound_Click(object sender, EventArgs e)
         {
-            var voiceName = this.GetSelectedVoiceName();
-            int rate = this.trkRate.Value;
-
             AudioEngine.WaveOutDevice = GetSelectedDeviceIdOut();
             AudioEngine.WaveOutVolume = this.trkVolume.Value;
 
-            AudioEngine.VoiceName = voiceName;
-            AudioEngine.VoiceRate = rate;
+            AudioEngine.VoiceName = this.GetSelectedVoiceName();
+            AudioEngine.VoiceRate = this.trkRate.Value;
             AudioEngine.ApplySettings();
             AudioEngine.SpeakText(Language.TestVoiceToText());
         }
@@ -267,14 +255,13 @@ namespace BrineRa
             }
             catch (System.ComponentModel.Win32Exception ex)
             {
-                // Handle the exception, e.g., display an error message.
                 MessageBox.Show("Unable to open " + executablePath + "." + Environment.NewLine + Environment.NewLine + ex.Message, "Error Opening Audio Controls", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
 
-        private void FormAudioOutputDevices_FormClosing(object sender, FormClosingEventArgs e)
+        private void FormWaveOutDevices_FormClosing(object sender, FormClosingEventArgs e)
         {
-            VoiceRecognitionManager.InputVolume -= this.Volume;
+            VoiceRecognitionManager.InputVolume -= this.VoiceRecognitionManager_InputVolume;
             VoiceRecognitionManager.StopRecognition();
         }
 

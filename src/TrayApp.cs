@@ -14,8 +14,8 @@ class TrayApplicationContext : ApplicationContext
     private ContextMenuStrip contextMenu;
     private System.Windows.Forms.ToolStripMenuItem menuItemExit;
     private System.Windows.Forms.ToolStripMenuItem menuItemOpen;
-    private FormMain form1;
-    public FormMain MainWindow => form1;
+    private FormMain mainForm;
+    public FormMain MainWindow => mainForm;
 
     public TrayApplicationContext()
     {
@@ -58,16 +58,16 @@ class TrayApplicationContext : ApplicationContext
         this.menuItemExit.Click += new System.EventHandler(this.Exit);
         this.contextMenu.ResumeLayout(false);
         this.trayIcon.ContextMenuStrip = contextMenu;
-        form1 = new FormMain();
-        form1.FormClosed += form_FormClosed;
-        form1.FormClosing += form_FormClosing;
+        mainForm = new FormMain();
+        mainForm.FormClosed += form_FormClosed;
+        mainForm.FormClosing += form_FormClosing;
 
         if (Environment.GetCommandLineArgs().Any(s => s.Equals("background", StringComparison.InvariantCultureIgnoreCase)))
         {
-            form1.NotVisible = true;
+            mainForm.NotVisible = true;
         }
-        form1.Show();
-        form1.NotVisible = false;
+        mainForm.Show();
+        mainForm.NotVisible = false;
     }
 
     void form_FormClosing(object sender, FormClosingEventArgs e)
@@ -88,17 +88,17 @@ class TrayApplicationContext : ApplicationContext
 
     void Exit(object sender, EventArgs e)
     {
-        form1.Close();
+        mainForm.Close();
     }
 
     void OpenWindow(object sender, EventArgs e)
     {
-        form1.ShowWindow();
+        mainForm.ShowWindow();
     }
 
     void trayIcon_DoubleClick(object sender, EventArgs e)
     {
-        form1.ShowWindow();
+        mainForm.ShowWindow();
     }
 
 }
