@@ -19,7 +19,7 @@ using Xunit;
 
 namespace BrineRa.Tests
 {
-    /// <summary>Jobs 3, 4, 7 and 20 as the program joins them: FuelCalcManager's events and the recognized phrases go to
+    /// <summary>Race events, voice commands, automatic fuel and the screenshot as the program joins them: FuelCalcManager's events and the recognized phrases go to
     /// CommandManager; what is spoken is read from the speech stand-in's "Speech: " lines, what reaches the sim from the pit log.</summary>
     public class CommandTests : IDisposable
     {
@@ -33,7 +33,7 @@ namespace BrineRa.Tests
             _speech.Dispose();
         }
 
-        /// <summary>Job 3: a short timed race speaks its events with the messages of the default commands, data filled in.</summary>
+        /// <summary>A short timed race speaks its events with the messages of the default commands, data filled in.</summary>
         [Fact]
         public void RaceEventsAreSpokenWithTheirData()
         {
@@ -49,7 +49,7 @@ namespace BrineRa.Tests
             Assert.True(found == expected.Length, string.Join(Environment.NewLine, spoken));
         }
 
-        /// <summary>Job 4: with recognition on, a phrase of the commands runs its command, "repeat" says it again, others do nothing.</summary>
+        /// <summary>With recognition on, a phrase of the commands runs its command, "repeat" says it again, others do nothing.</summary>
         [Fact]
         public void SaidCommandRunsAndAnUnknownPhraseDoesNothing()
         {
@@ -63,7 +63,7 @@ namespace BrineRa.Tests
             Assert.Equal(new[] { "At the pit stop you need 12 liters", "At the pit stop you need 12 liters" }, _speech.Spoken(2));
         }
 
-        /// <summary>Job 4 after job 12: choosing the microphone (FormWaveOutDevices) builds a new recognizer, which must go on recognizing.</summary>
+        /// <summary>Choosing the microphone (FormWaveOutDevices) builds a new recognizer, which must go on recognizing.</summary>
         [Fact]
         public void RecognitionGoesOnAfterTheMicrophoneIsChosen()
         {
@@ -77,7 +77,7 @@ namespace BrineRa.Tests
             Assert.Single(_speech.Spoken(1));
         }
 
-        /// <summary>Job 7: "Fill fuel to", "20" said on the way is honoured on entering the pits (10.2 L left).</summary>
+        /// <summary>"Fill fuel to", "20" said on the way is honoured on entering the pits (10.2 L left).</summary>
         [Fact]
         public void FillFuelToIsHonouredAtPitEntry()
         {
@@ -92,7 +92,7 @@ namespace BrineRa.Tests
             Assert.Contains("Fill fuel to 20", _speech.Spoken());
         }
 
-        /// <summary>Job 20: the screenshot command saves an image of the screen.</summary>
+        /// <summary>The screenshot command saves an image of the screen.</summary>
         [Fact]
         public void ScreenshotCommandSavesAnImageOfTheScreen()
         {

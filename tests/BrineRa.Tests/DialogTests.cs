@@ -11,11 +11,11 @@ using Xunit;
 
 namespace BrineRa.Tests
 {
-    /// <summary>Jobs 10, 11, 12 and 14 through the dialogs' own code, as FormConfig opens them: buttons are clicked, the
+    /// <summary>The commands editor, the commands view, the audio devices and the registration through the dialogs' own code, as FormConfig opens them: buttons are clicked, the
     /// modal dialogs they open are filled in by a timer of the test's thread, which also closes the message boxes.</summary>
     public class DialogTests
     {
-        /// <summary>Job 10: the editor adds a command only under a new name (whatever its case) and refuses an empty one,
+        /// <summary>The editor adds a command only under a new name (whatever its case) and refuses an empty one,
         /// keeping the dialog open (a pit box command's too); a refused rename leaves the command as it was; a key command
         /// gets the keys pressed, with all their modifiers.</summary>
         [Theory]
@@ -54,7 +54,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 10: a device button bound to a new message is refused, by that message's name, for the next one.</summary>
+        /// <summary>A device button bound to a new message is refused, by that message's name, for the next one.</summary>
         [Fact]
         public void ButtonOfANewMessageIsRefusedForTheNext()
         {
@@ -95,7 +95,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 11: the view lists the commands in use, a key command with its keys, the others with their message.</summary>
+        /// <summary>The view lists the commands in use, a key command with its keys, the others with their message.</summary>
         [Fact]
         public void ViewShowsKeysForKeyCommandsAndMessagesForTheOthers()
         {
@@ -117,7 +117,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 12: the dialog shows the choices FormConfig gives it and OK hands back those made: no device (the
+        /// <summary>The dialog shows the choices FormConfig gives it and OK hands back those made: no device (the
         /// default one) or the chosen one, the voice and the rate.</summary>
         [Theory]
         [InlineData(false)]
@@ -145,7 +145,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 14: the licence check stays in force: an empty or non-numeric ID and any key (old or new scheme) are
+        /// <summary>The licence check stays in force: an empty or non-numeric ID and any key (old or new scheme) are
         /// refused with a message, the dialog stays open and nothing is registered.</summary>
         [Theory]
         [InlineData("", "")]

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace BrineRa.Tests
 {
-    /// <summary>Jobs 5, 6 and 13 as the program joins FormConfig, FormSelectDevice, FormCapture and FormMain, with devices and
+    /// <summary>Push-to-talk, button commands and the PTT device as the program joins FormConfig, FormSelectDevice, FormCapture and FormMain, with devices and
     /// pressed buttons written to the DirectInput stand-in's state file and spoken text read from standard output.</summary>
     public class JoystickTests : IDisposable
     {
@@ -39,7 +39,7 @@ namespace BrineRa.Tests
             Console.SetOut(_console);
         }
 
-        /// <summary>Job 13: FormConfig's "Select device..." lists the devices (FormSelectDevice); the one picked waits in
+        /// <summary>FormConfig's "Select device..." lists the devices (FormSelectDevice); the one picked waits in
         /// FormCapture for a new press, skipping what is held when it starts; FormConfig saves it and FormListDevices lists
         /// it, a keyboard key by its name.</summary>
         [Theory]
@@ -69,7 +69,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 5: holding the saved PTT button turns recognition on (off when inverted); releasing turns it back.</summary>
+        /// <summary>Holding the saved PTT button turns recognition on (off when inverted); releasing turns it back.</summary>
         [Theory]
         [InlineData(false, "ON", "OFF")]
         [InlineData(true, "OFF", "ON")]
@@ -86,7 +86,7 @@ namespace BrineRa.Tests
             Assert.True(WaitFor(() => Label() == released && VoiceRecognitionManager.EnabledRecognition == (released == "ON")));
         }
 
-        /// <summary>Job 5 with the VR toggle: each release of the PTT button toggles recognition and speaks the voice on/off constant.</summary>
+        /// <summary>With the VR toggle, each release of the PTT button toggles recognition and speaks the voice on/off constant.</summary>
         [Fact]
         public void VrToggleSwitchesOnEachRelease()
         {
@@ -103,7 +103,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 6: a command bound to a device button speaks its message when the button is pressed, with or without a PTT device.</summary>
+        /// <summary>A command bound to a device button speaks its message when the button is pressed, with or without a PTT device.</summary>
         [Theory]
         [InlineData(true)]
         [InlineData(false)]
@@ -121,7 +121,7 @@ namespace BrineRa.Tests
             Assert.True(WaitFor(() => _spoken.ToString().Contains("Speech: Button five pressed")));
         }
 
-        /// <summary>Jobs 5 and 6: the capture of FormMain's JoystickManager, started again while it runs or after it is stopped,
+        /// <summary>The capture of FormMain's JoystickManager, started again while it runs or after it is stopped,
         /// still reports the presses.</summary>
         [Theory]
         [InlineData(true)]

@@ -12,11 +12,11 @@ using Xunit;
 
 namespace BrineRa.Tests
 {
-    /// <summary>Jobs 1, 8, 9 and 16 to 19: the start, the main window's alarm, the configuration dialog, the testing window, the
+    /// <summary>The start, the main window's alarm, the configuration dialog, the testing window, the
     /// error dialog and the update check.</summary>
     public class MainWindowTests
     {
-        /// <summary>Job 1: a second start of the program only asks the first (started hidden) to show itself, and ends.</summary>
+        /// <summary>A second start of the program only asks the first (started hidden) to show itself, and ends.</summary>
         [Fact]
         public void SecondStartOnlyBringsTheFirstToFront()
         {
@@ -43,7 +43,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 8: the alarm is saved on close as the picker shows it (24 h or 12 h) and read back at start to the
+        /// <summary>The alarm is saved on close as the picker shows it (24 h or 12 h) and read back at start to the
         /// hour and minute it was set to, on, with the same clock format.</summary>
         [Theory]
         [InlineData(true, "HH:mm")]
@@ -70,7 +70,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 9: OK saves what the dialog edits (margins in litres as hundredths) and it opens with it next time.</summary>
+        /// <summary>OK saves what the dialog edits (margins in litres as hundredths) and it opens with it next time.</summary>
         [Fact]
         public void ConfigurationSavesWhatItEditsOnOk()
         {
@@ -105,7 +105,7 @@ namespace BrineRa.Tests
             Assert.False(KeyRegistryHelper.IsTaskEnabled());
         }
 
-        /// <summary>Job 13 through FormConfig: a device already saved, picked with "replace" unticked, is shown with its saved button.</summary>
+        /// <summary>Through FormConfig, a device already saved, picked with "replace" unticked, is shown with its saved button.</summary>
         [Fact]
         public void ConfigurationShowsThePickedSavedDevice()
         {
@@ -149,7 +149,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 16: in a session of user 207726 the main window shows the log button; it opens the testing window,
+        /// <summary>In a session of user 207726 the main window shows the log button; it opens the testing window,
         /// whose logs fill from the sim, and whose user log stays empty while the sim's next event (its pit box not known yet)
         /// has no session.</summary>
         [Fact]
@@ -192,7 +192,7 @@ namespace BrineRa.Tests
             }
         }
 
-        /// <summary>Job 18: the main window's first show hands the update feed setting to the update check.</summary>
+        /// <summary>The main window's first show hands the update feed setting to the update check.</summary>
         [Fact]
         public void FirstShowChecksTheUpdateFeed()
         {
@@ -207,7 +207,7 @@ namespace BrineRa.Tests
             Assert.Equal(ConfigHelper.FEED_URL, typeof(AutoUpdaterDotNET.AutoUpdater).GetProperty("AppCastUrl", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
         }
 
-        /// <summary>Job 17: the error dialog shows the exception and the one inside it.</summary>
+        /// <summary>The error dialog shows the exception and the one inside it.</summary>
         [Fact]
         public void ErrorDialogShowsTheExceptionAndItsInnerOne()
         {

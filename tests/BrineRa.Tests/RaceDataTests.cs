@@ -7,7 +7,7 @@ using Xunit;
 
 namespace BrineRa.Tests
 {
-    /// <summary>Jobs 2, 7 and 15: race data from the sim's telemetry, automatic fuel, and the stored average lap.</summary>
+    /// <summary>Race data from the sim's telemetry, automatic fuel, and the stored average lap.</summary>
     public class RaceDataTests
     {
         [Fact]
