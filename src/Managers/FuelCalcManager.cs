@@ -56,7 +56,7 @@ namespace BrineRa.Managers
             set => pitEntryExitMessages = value;
         }
 
-        public static bool _stopIRacing
+        public static bool StopIRacing
         {
             get => stopIRacing;
             set => stopIRacing = value;
@@ -91,7 +91,7 @@ namespace BrineRa.Managers
         private static void HandleTelemetryUpdatedEvent(object sender,
                                                         SdkWrapper.TelemetryUpdatedEventArgs e)
         {
-            if (_stopIRacing)
+            if (StopIRacing)
             {
                 StopiRacing();
                 return;
@@ -151,7 +151,7 @@ namespace BrineRa.Managers
 
         public static void Stop()
         {
-            _stopIRacing = true;
+            StopIRacing = true;
         }
 
         private static void StopiRacing()
@@ -187,7 +187,7 @@ namespace BrineRa.Managers
                 StopiRacing();
             }
 
-            _stopIRacing = false;
+            StopIRacing = false;
             Thread.Sleep(500);
 
             iRacing = new SdkWrapper();
